@@ -1,0 +1,369 @@
+using System;
+using Dalvato.config;
+using Dalvato.env;
+using Dalvato.net;
+using Dalvato.renrelor;
+using Xamarin.Forms;
+using Dalvato.renrelor.web;
+using System.Collections.ObjectModel;
+using Dalvato.View;
+
+namespace Dalvato.Page
+{
+    /// <summary>
+    /// Support tab that toggles between technical and commercial HTML bodies. Because this is a
+    /// ContentView, it hooks the Appearing and Disappearing events of its parent page to refresh
+    /// labels.
+    /// </summary>
+    public class CommercialSupportPage
+        : ContentView
+    {
+        Label languageText;
+        Label bottomText;
+        StackLayout switchLeftLayout;
+        StackLayout switchRigthLayout;
+        RelativeLayout mainLayout;
+        Label leftLabel;
+        Label rigthLabel;
+        SupportPageLabels supportPageLabels;
+        /// <summary>
+        /// True means the commercial body is currently shown. Each switchClick flips it.
+        /// </summary>
+        bool switchTechnical;
+        SupportWebView webView;
+
+        ContentPage _parentPage;
+        bool _registered;
+
+
+        public CommercialSupportPage()
+        {
+
+            foreach (SupportPageLabels supportPageLabel in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties["language"] as String))
+            {
+                supportPageLabels = supportPageLabel;
+
+            }
+
+            DataTemplate contactTemplate = new DataTemplate(typeof(ContactCell));
+            ObservableCollection<Contact> contacts = new ObservableCollection<Contact>
+            {
+                new Contact
+                {
+                    Name = "Technical Helpline",
+                    Phone = "+00 0000 000 300",
+                    Email = "helpline@vendor.example"
+                },
+                new Contact
+                {
+                    Name = "Technical Helpline FREE Way",
+                    Phone = "+00 0000 000 250",
+                    Email = "freeway@vendor.example"
+                }
+            };
+
+            // Post-scriptum in the stored language, or English when no language is set.
+            var languageBottomText = LanguageEnvironment.getPostScrittum("en");
+            if (Application.Current.Properties["language"] != null)
+            {
+                languageBottomText = LanguageEnvironment.getPostScrittum(Application.Current.Properties["language"] as String);
+            }
+
+            bottomText = new Label
+            {
+                Text = languageBottomText,
+                TextColor = Color.FromHex("#555"),
+                Margin = new Thickness(16, 4, 16, 0),
+                FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
+                FontFamily = Device.OnPlatform(
+                       "Raleway-Regular.ttf#Raleway-Regular", "Raleway-Regular.ttf#Raleway-Regular", "Comic Sans MS")
+            };
+
+            ListView contactList = new ListView
+            {
+                HasUnevenRows = true,
+                ItemsSource = contacts,
+                ItemTemplate = contactTemplate,
+                SeparatorVisibility = SeparatorVisibility.None,
+                VerticalOptions = LayoutOptions.Start,
+                Footer = bottomText
+            };
+
+            try
+            {
+                var languageText = LanguageEnvironment.getPostScrittum("en");
+                if (Application.Current.Properties["language"] != null)
+                {
+                    // Support heading text for the stored language.
+                    languageText = LanguageEnvironment.getSupport(Application.Current.Properties["language"] as String);
+                }
+
+                this.languageText = new MyLabel
+                {
+                    Text = languageText,
+                    FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
+                    HorizontalOptions = LayoutOptions.CenterAndExpand,
+                    Margin = new Thickness(16, 16, 16, 0)
+                };
+
+                mainLayout = new RelativeLayout
+                {
+                    VerticalOptions = LayoutOptions.Start,
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+
+
+                this.switchLeftLayout = new StackLayout
+                {
+                    WidthRequest = 120,
+                    HeightRequest = 24,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    BackgroundColor = Color.FromHex("#ef6c0e"),
+                    Padding = new Thickness(4, 4, 4, 4),
+                    GestureRecognizers = {
+                        new TapGestureRecognizer
+                        {
+                            // Both tap handlers go through switchClick, which ignores its argument
+                            // and just toggles. Tapping the already active side therefore flips to
+                            // the other body.
+                            Command = new Command(switchLClick)
+                        }
+                    }
+                };
+
+                this.switchRigthLayout = new StackLayout
+                {
+                    WidthRequest = 120,
+                    HeightRequest = 24,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    BackgroundColor = Color.FromHex("#ffffff"),
+                    Padding = new Thickness(4, 4, 4, 4),
+                    GestureRecognizers = {
+                        new TapGestureRecognizer
+                        {
+                            Command = new Command(switchRClick)
+                        }
+                    }
+                };
+
+                this.leftLabel = new MyLabel
+                {
+                    FontSize = 18,
+                    HorizontalTextAlignment = TextAlignment.Center,
+                    TextColor = Color.FromHex("#ffffff")
+                };
+            }
+            catch (Exception)
+            {
+
+            }
+
+            this.rigthLabel = new MyLabel
+            {
+                FontSize = 18,
+                HorizontalTextAlignment = TextAlignment.Center,
+                TextColor = Color.FromHex("#ef6c0e")
+            };
+
+            // Starts false so the switchClick(1) call below shows the commercial body and leaves
+            // the flag true.
+            switchTechnical = false;
+
+
+            this.switchLeftLayout.Children.Add(this.leftLabel);
+            this.switchRigthLayout.Children.Add(this.rigthLabel);
+
+            webView = new SupportWebView
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Source = new HtmlWebViewSource
+                {
+                    Html = supportPageLabels.BodyTech
+                }
+            };
+            webView.Navigating += OnNavigating;
+
+            var layout = new StackLayout
+            {
+                Children = { mainLayout, webView }
+            };
+
+            Content = layout;
+
+            switchTechnical = false;
+            // With the flag false, this highlights the right-hand side, loads BodyComm and sets
+            // switchTechnical to true.
+            switchClick(1);
+
+        }
+
+        public void switchLClick()
+        {
+            switchClick(0);
+        }
+
+        public void switchRClick()
+        {
+            switchClick(1);
+
+        }
+
+        void OnNavigating(object sender, WebNavigatingEventArgs e)
+        {
+            if (e.Url.StartsWith("mailto") || e.Url.StartsWith("tel"))
+            {
+                //user tapped on mailto link.. so we need to stop the webView from navigating
+                Device.OpenUri(new Uri(e.Url));
+                e.Cancel = true; // stop the webView from navigating
+            }
+        }
+
+        /// <summary>
+        /// The argument x is unused. The outcome depends only on switchTechnical: false shows
+        /// commercial and true shows technical, and the flag is inverted afterwards.
+        /// </summary>
+        public void switchClick(int x)
+        {
+
+            if (switchTechnical)
+            {
+                leftLabel.TextColor = Color.FromHex("#ffffff");
+                switchLeftLayout.BackgroundColor = Color.FromHex("#ef6c0e");
+                rigthLabel.TextColor = Color.FromHex("#ef6c0e");
+                switchRigthLayout.BackgroundColor = Color.FromHex("#ffffff");
+
+                webView.Source = new HtmlWebViewSource
+                {
+                    Html = supportPageLabels.BodyTech
+                };
+            }
+
+            else if (!switchTechnical)
+            {
+
+                leftLabel.TextColor = Color.FromHex("#ef6c0e");
+                switchLeftLayout.BackgroundColor = Color.FromHex("#ffffff");
+                rigthLabel.TextColor = Color.FromHex("#ffffff");
+                switchRigthLayout.BackgroundColor = Color.FromHex("#ef6c0e");
+
+                webView.Source = new HtmlWebViewSource
+                {
+                    Html = supportPageLabels.BodyComm
+                };
+            }
+
+            switchTechnical = !switchTechnical;
+
+        }
+
+        protected virtual void OnAppearing()
+        {
+            // Labels are re-read on every appearance so that a language change takes effect. As in
+            // the constructor, the last matching row wins.
+            foreach (SupportPageLabels supportPageLabel in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties["language"] as String))
+            {
+                supportPageLabels = supportPageLabel;
+
+            }
+            leftLabel.Text = supportPageLabels.LabelTech;
+            rigthLabel.Text = supportPageLabels.LabelComm;
+
+            // A true flag means commercial is active, so the same body is reloaded rather than
+            // toggled.
+            if (switchTechnical)
+            {
+                webView.Source = new HtmlWebViewSource
+                {
+                    Html = supportPageLabels.BodyComm
+                };
+            }
+            else
+            {
+                webView.Source = new HtmlWebViewSource
+                {
+                    Html = supportPageLabels.BodyTech
+                };
+            }
+
+        }
+
+        protected virtual void OnDisappearing()
+        {
+
+        }
+
+        /// <summary>
+        /// The parent page is only reachable once a renderer is attached. It then walks up to the
+        /// nearest ContentPage and subscribes to its Appearing and Disappearing events.
+        /// </summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+
+            if (propertyName.Equals("Renderer", StringComparison.OrdinalIgnoreCase))
+            {
+                var rendererResolver = DependencyService.Get<IRendererResolver>();
+                // Unsubscribes before re-registering, so repeated renderer changes never leave
+                // duplicate handlers on an old page.
+                if (rendererResolver.HasRenderer(this))
+                {
+                    Unregister();
+
+                    Element element = Parent;
+                    // Stops at the first ContentPage or at the root. If the root is not a
+                    // ContentPage, no registration happens.
+                    while (element?.Parent != null && !(element is ContentPage))
+                    {
+                        element = element.Parent;
+                    }
+
+                    var parentPage = element as ContentPage;
+                    if (parentPage != null)
+                    {
+                        _parentPage = parentPage;
+                        Register();
+                    }
+                }
+                else
+                {
+                    Unregister();
+                }
+            }
+        }
+
+        private void Register()
+        {
+            // _registered guards against subscribing twice to the same page.
+            if (_parentPage != null && !_registered)
+            {
+                _parentPage.Appearing += OnAppearing;
+                _parentPage.Disappearing += OnDisappearing;
+                _registered = true;
+            }
+        }
+
+        private void Unregister()
+        {
+            if (_parentPage != null && _registered)
+            {
+                _parentPage.Appearing -= OnAppearing;
+                _parentPage.Disappearing -= OnDisappearing;
+                _registered = false;
+                // The page reference is cleared so Register needs a freshly resolved parent.
+                _parentPage = null;
+            }
+        }
+
+        void OnAppearing(object sender, EventArgs e)
+        {
+            OnAppearing();
+        }
+
+        void OnDisappearing(object sender, EventArgs e)
+        {
+            OnDisappearing();
+        }
+    }
+
+}

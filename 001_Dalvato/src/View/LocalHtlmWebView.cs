@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+
+namespace Dalvato.View
+{
+    /// <summary>
+    /// Named WebView subclass with no added behavior, so platform code can target it on its own.
+    /// </summary>
+    public class LocalHtlmWebView : WebView
+    {
+
+
+        public LocalHtlmWebView() : base()
+        {
+
+        }
+    }
+}

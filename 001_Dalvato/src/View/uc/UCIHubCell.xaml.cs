@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Dalvato.View.uc
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class UCIHubCell : StackLayout
+	{
+		
+		renrelor.web.IHub hub;
+		IEnumerable<renrelor.web.IHubLocalizeInfo> hubLocalizeInfos;
+		renrelor.web.IHubLocalizeInfo currentIHubPreviewLocalizeInfo; 
+
+		public UCIHubCell()
+		{
+			InitializeComponent();
+		}
+
+        protected override void OnBindingContextChanged()
+        {
+            try
+            {
+                // Any exception in this block, including a failed cast, is caught, so Desc keeps
+                // its previous value.
+                hub = (renrelor.web.IHub)BindingContext;
+                hubLocalizeInfos = Page.HomePage.dataAccess.GetIHubLocalizeInfoFromPreviewId(hub.Id);
+                IEnumerable<renrelor.web.IHubLocalizeInfo> currentIHubPreviewLocaleCollection = hubLocalizeInfos
+                        .Where(hubLocalize => hubLocalize.Lang == (Xamarin.Forms.Application.Current.Properties["language"] as string).ToUpper());
+                // When no entry matches the upper-cased chosen language, fall back to the "en"
+                // entry. If that is missing too, First() throws and Desc is left unchanged.
+                if (currentIHubPreviewLocaleCollection.Count() > 0)
+                {
+                    currentIHubPreviewLocalizeInfo = currentIHubPreviewLocaleCollection.First();
+                }
+                else
+                {
+                    currentIHubPreviewLocalizeInfo = hubLocalizeInfos.Where(hubLocalize => hubLocalize.Lang == "en").First();
+                }
+                hub.Desc = currentIHubPreviewLocalizeInfo.Desc;
+            }
+            catch (Exception)
+            {
+
+            }
+            // Called after Desc is set, and still called when the lookup fails.
+            base.OnBindingContextChanged();
+        }
+    }
+}

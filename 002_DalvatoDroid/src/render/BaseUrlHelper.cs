@@ -1,0 +1,15 @@
+using Android.Runtime;
+using Dalvato.View.interfaces;
+
+namespace Dalvato.Droid.render
+{
+    public class BaseUrlHelper : IBaseUrl
+    {
+        public string Get()
+        {
+            // Android serves the app's assets folder under this path. The trailing slash lets
+            // relative file names be appended directly.
+            return "file:///android_asset/";
+        }
+    }
+}
