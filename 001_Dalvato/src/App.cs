@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Dalvato.Page;
 using Xamarin.Forms;
 using Sharpnado.Tabs;
-using Dalvato.data;
 using Dalvato.request;
 using Dalvato.utils;
 
@@ -79,7 +78,7 @@ namespace Dalvato
                     {
                         new Setter
                         {
-                            Property = BackgroundColorProperty,
+                            Property = VisualElement.BackgroundColorProperty,
                             Value = Color.FromHex("#ffffff")
                         }
                     }

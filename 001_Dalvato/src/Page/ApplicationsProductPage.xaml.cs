@@ -167,7 +167,7 @@ namespace Dalvato.Page
 
             string title = _titleNames[_titleNames.Count - 1];
 
-            Preferences.Set(ApplicationPreferences.PageTitle, title);
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, title);
 
             MessagingCenter.Send<TitleHelper, bool>(new TitleHelper(), "ApplicationsProductPage", isZeroLevel);
         }
@@ -179,7 +179,7 @@ namespace Dalvato.Page
         private void OnMainSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             _titleNames = new List<string>();
-            _titleNames.Add(Preferences.Get(ApplicationPreferences.PageTitle, string.Empty));
+            _titleNames.Add(Xamarin.Essentials.Preferences.Get(ApplicationPreferences.PageTitle, string.Empty));
 
             // Assumes a single selection. Setting ItemsSource to null, or clearing the selection,
             // can raise this event with an empty CurrentSelection, and indexing [0] would then
@@ -221,7 +221,7 @@ namespace Dalvato.Page
         {
             var id = (e.CurrentSelection[0] as Tree);
             _titleNames.Add(id.Name.Trim());
-            Preferences.Set(ApplicationPreferences.PageTitle, id.Name.Trim());
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, id.Name.Trim());
 
             navigateToProductPage(id.Id);
         }

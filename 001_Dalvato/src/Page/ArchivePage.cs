@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using Dalvato.behaviour;
-using Dalvato.config;
 using Dalvato.env;
-using Dalvato.net;
 using Dalvato.renrelor;
 using Dalvato.renrelor.web;
 using Dalvato.View;

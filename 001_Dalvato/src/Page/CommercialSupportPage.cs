@@ -1,7 +1,5 @@
 using System;
-using Dalvato.config;
 using Dalvato.env;
-using Dalvato.net;
 using Dalvato.renrelor;
 using Xamarin.Forms;
 using Dalvato.renrelor.web;

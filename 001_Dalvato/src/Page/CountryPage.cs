@@ -5,6 +5,7 @@ using Dalvato.renrelor.web;
 using Dalvato.request;
 using Dalvato.View;
 using Dalvato.View.interfaces;
+using LocalDataAccess;
 using Xamarin.Forms;
 
 /**

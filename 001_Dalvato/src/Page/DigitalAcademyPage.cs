@@ -116,7 +116,7 @@ namespace Dalvato.Page
             init(true);
             // The title is stored first because updateContent reads the navigation bar title back
             // from Preferences.
-            Preferences.Set(Dalvato.Constants.ApplicationPreferences.PageTitle, Title);
+            Xamarin.Essentials.Preferences.Set(Dalvato.Constants.ApplicationPreferences.PageTitle, Title);
             base.OnAppearing();
             updateContent();
             RaiseCallToNativeMethod(true);
@@ -146,7 +146,7 @@ namespace Dalvato.Page
 
             NavigationBar navigationBar = new NavigationBar()
             {
-                Title = Preferences.Get(Constants.ApplicationPreferences.PageTitle, string.Empty)
+                Title = Xamarin.Essentials.Preferences.Get(Constants.ApplicationPreferences.PageTitle, string.Empty)
             };
 
             navigationBar.RightToolbarItems.Add(filterImage);

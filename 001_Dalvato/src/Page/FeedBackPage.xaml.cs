@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Dalvato.Page
 {
-    [XamlFilePath("Page/FeedBackPage.xaml")]
     public partial class FeedBackPage : ContentView
     {
         private Picker feedbackTypePicker;

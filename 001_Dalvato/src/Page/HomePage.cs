@@ -8,7 +8,6 @@ using LocalDataAccess;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Dalvato.request;
-using Dalvato.control;
 
 namespace Dalvato.Page
 {

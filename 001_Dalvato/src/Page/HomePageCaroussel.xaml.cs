@@ -6,9 +6,6 @@ using Dalvato.renrelor;
 using Dalvato.renrelor.web;
 using Newtonsoft.Json;
 using System.Linq;
-using Dalvato.Services.Azure;
-using static Dalvato.Services.AzureServiceFactory;
-using Dalvato.Services.Locale;
 
 namespace Dalvato.Page
 {

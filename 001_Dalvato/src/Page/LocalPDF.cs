@@ -3,6 +3,7 @@ using Dalvato.Controls;
 using Dalvato.Preferences;
 using Dalvato.View;
 using Xamarin.Forms;
+using PlatformConfiguration = Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace Dalvato.Page

@@ -1,14 +1,14 @@
 using System;
 using Dalvato.View;
 using Device = Xamarin.Forms.Device;
+using Application = Xamarin.Forms.Application;
+using ScrollView = Xamarin.Forms.ScrollView;
 using Dalvato.renrelor.web;
-using Dalvato.renrelor.web.improveinroma19;
 using Dalvato.request;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

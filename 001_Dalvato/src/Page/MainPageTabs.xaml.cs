@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using static Xamarin.Forms.PlatformConfiguration.AndroidSpecific.TabbedPage;
+using Application = Xamarin.Forms.Application;
 
 namespace Dalvato.Page
 {

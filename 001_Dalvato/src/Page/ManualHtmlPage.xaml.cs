@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Dalvato.renrelor.web;
-using Dalvato.renrelor.web.improveinroma19;
 using Dalvato.request;
 using Dalvato.View;
 using FFImageLoading.Forms;

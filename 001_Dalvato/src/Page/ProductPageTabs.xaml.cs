@@ -54,14 +54,14 @@ namespace Dalvato.Page
             if (selectedViewModelIndex == 1)
             {
                 PageTitle.Text = lastPnTitle;
-                Preferences.Set(Constants.ApplicationPreferences.PageTitle, lastPnTitle);
+                Xamarin.Essentials.Preferences.Set(Constants.ApplicationPreferences.PageTitle, lastPnTitle);
             }
         }
         void SetPageTitle(TitleHelper page, bool isZeroLayout)
         {
             // The title comes from preferences, which tab changes and the part-number handler
             // write, not from the message itself.
-            string title = Preferences.Get(Constants.ApplicationPreferences.PageTitle, string.Empty);
+            string title = Xamarin.Essentials.Preferences.Get(Constants.ApplicationPreferences.PageTitle, string.Empty);
             PageTitle.Text = title;
             BackButton.IsVisible = !isZeroLayout;
 
@@ -119,7 +119,7 @@ namespace Dalvato.Page
             {
                 PageTitle.Text = Title;
                 lastApplicationsTitle = lastPnTitle = Title;
-                Preferences.Set(Constants.ApplicationPreferences.PageTitle, PageTitle.Text);
+                Xamarin.Essentials.Preferences.Set(Constants.ApplicationPreferences.PageTitle, PageTitle.Text);
             }
         }
 
@@ -150,7 +150,7 @@ namespace Dalvato.Page
 
             // SetPageTitle reads the title back from preferences, so it must be stored on every
             // tab change.
-            Preferences.Set(Constants.ApplicationPreferences.PageTitle, PageTitle.Text);
+            Xamarin.Essentials.Preferences.Set(Constants.ApplicationPreferences.PageTitle, PageTitle.Text);
         }
 
     }

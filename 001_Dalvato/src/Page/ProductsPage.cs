@@ -7,9 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Dalvato.Constants;
-using Xamarin.CommunityToolkit.Behaviors;
 using Dalvato.Controls;
-using Dalvato.Effects;
 using Dalvato.View;
 using Xamarin.Forms;
 using Dalvato.renrelor;
@@ -18,7 +16,6 @@ using XLabs.Forms.Controls;
 using Dalvato;
 
 using static Dalvato.Constants.ApplicationPreferences;
-using static Dalvato.CurrentTheme;
 
 namespace Dalvato.Page
 

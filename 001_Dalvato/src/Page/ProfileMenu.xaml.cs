@@ -88,7 +88,7 @@ namespace Dalvato.Page
 		{
             Init();
 
-            Preferences.Set(ApplicationPreferences.PageTitle, Title);
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, Title);
             NavigationBar.Title = Title;
 
             // Init already set the title from the tab, but the two lines above reset the bar to

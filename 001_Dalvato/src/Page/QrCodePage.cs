@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Dalvato.renrelor.web;
 using Dalvato.request;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;

@@ -42,7 +42,7 @@ namespace Dalvato.Page
         #region helper methods
         protected override void OnAppearing()
         {
-            Preferences.Set(ApplicationPreferences.PageTitle, this.Title);
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, this.Title);
 
             if (manualHtmlPage != null)
             {

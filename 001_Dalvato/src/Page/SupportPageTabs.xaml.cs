@@ -26,7 +26,7 @@ namespace Dalvato.Page
         protected override void OnAppearing()
         {
             Switcher.SelectedIndex = 0;
-            Preferences.Set(ApplicationPreferences.PageTitle, Title);
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, Title);
             NavigationBar.Title = this.Title;
 
             foreach (var item in HomePage.dataAccess.GetSupportPageLabelsFromLanguage

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Dalvato.View.Cells;
 using Dalvato.renrelor.web;
-using Xamarin.CommunityToolkit.UI.Views;
 using Dalvato.Preferences;
 using Dalvato.View;
 using Dalvato.View.uc;
 using ICSharpCode.SharpZipLib.Zip;
 using Rg.Plugins.Popup.Extensions;
-using Xamarin.CommunityToolkit.Behaviors;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace Dalvato.Page
 {

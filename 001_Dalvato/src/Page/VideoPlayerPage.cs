@@ -1,10 +1,10 @@
 using System;
 using Plugin.DownloadManager;
+using Dalvato.Controls;
 using Xamarin.Forms;
 using Dalvato.renrelor;
 using Dalvato.renrelor.web;
 using Dalvato.View;
-using Dalvato.View.Cells;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Dalvato.Preferences;

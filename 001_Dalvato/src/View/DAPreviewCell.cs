@@ -6,7 +6,6 @@ using Dalvato.Page.Base;
 using Dalvato.request;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace Dalvato.View

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dalvato.model.download;
 using Dalvato.renrelor.web;
 using Dalvato.request;
-using Dalvato.utility;
 using Xamarin.Forms;
 
 namespace Dalvato.View

@@ -1,5 +1,4 @@
 using Rg.Plugins.Popup.Extensions;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace Dalvato.View
 {

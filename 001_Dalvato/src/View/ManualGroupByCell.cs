@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Dalvato.Page;
 using Plugin.DownloadManager;
 using Plugin.DownloadManager.Abstractions;
-using Sharpnado.Shadows;
 
 using Dalvato.renrelor.web;
 

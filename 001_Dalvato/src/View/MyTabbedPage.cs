@@ -1,7 +1,6 @@
 using System.Linq;
 using Dalvato.renrelor.web;
 using Dalvato.Page;
-using Dalvato.services;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using Dalvato.renrelor.web;
 using Dalvato.Page;
-using Dalvato.services;
 
 namespace Dalvato.View
 {

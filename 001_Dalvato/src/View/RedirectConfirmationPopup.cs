@@ -1,7 +1,6 @@
 using System;
 using Dalvato.renrelor.web;
 using Dalvato.Page;
-using Dalvato.services;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;

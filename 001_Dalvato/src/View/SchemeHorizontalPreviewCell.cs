@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
-using Dalvato.Content;
 using Dalvato.renrelor.web;
 using Dalvato.Page;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
-using static Dalvato.Constants;
 
 namespace Dalvato.View
 {

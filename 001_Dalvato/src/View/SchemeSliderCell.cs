@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Dalvato.Content;
 using Dalvato.renrelor.web;
 using FFImageLoading.Forms;
 using Xamarin.Forms;

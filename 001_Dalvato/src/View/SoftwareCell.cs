@@ -4,7 +4,6 @@ using Dalvato.renrelor.web;
 using Dalvato.Page;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
-using static Dalvato.Constants;
 
 namespace Dalvato.View
 {

@@ -1,7 +1,7 @@
 using Dalvato.Page;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static Dalvato.Constants;
+using Dalvato.Constants;
 
 namespace Dalvato.View
 {
@@ -44,7 +44,7 @@ namespace Dalvato.View
         {
             base.OnAppearing();
             // Records this page's title in preferences each time it appears.
-            Preferences.Set(ApplicationPreferences.PageTitle, this.Title);
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, this.Title);
         }
 
         /// <summary>

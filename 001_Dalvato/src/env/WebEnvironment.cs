@@ -8,7 +8,10 @@ namespace Dalvato.env
     {
         // API
         
-        public const string ULR = "https://www.vendor-app.example";
+        /// <summary>
+        /// The environment variable DALVATO_URL, when set, points the app at another server.
+        /// </summary>
+        public static readonly string ULR = System.Environment.GetEnvironmentVariable("DALVATO_URL") ?? "https://www.vendor-app.example";
         public const string MAIN_URI = "/app2.php";
         /// <summary>
         /// The name of the query parameter that selects the API action; the action values are

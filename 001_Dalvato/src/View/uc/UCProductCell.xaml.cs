@@ -40,7 +40,7 @@ namespace Dalvato.View.uc
             {
                 // This is saved before the push, so the title is already stored when ProductsPage
                 // is built.
-                Preferences.Set(ApplicationPreferences.PageTitle, ucProduct.Name.Trim());
+                Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, ucProduct.Name.Trim());
                 navigateToProductPage(ucProduct.PartNumber);
             }
         }

@@ -1,4 +1,3 @@
-using Dalvato.sqlite;
 using SQLite;
 using System;
 using System.ComponentModel;

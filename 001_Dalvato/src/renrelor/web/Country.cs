@@ -1,4 +1,3 @@
-using Dalvato.sqlite;
 using Newtonsoft.Json;
 using SQLite;
 using System.ComponentModel;

@@ -1,0 +1,7 @@
+namespace Dalvato.View.interfaces
+{
+    public interface IKeyboardHelper
+    {
+        void HideKeyboard();
+    }
+}
