@@ -11,6 +11,14 @@ using Google.Android.Material.Internal;
 using Google.Android.Material.Navigation;
 using Android.Runtime;
 
+[assembly: ExportRenderer(typeof(Dalvato.Page.MainPageTabs), typeof(Dalvato.Droid.MainTabbedPageRenderer))]
+[assembly: ExportRenderer(typeof(Dalvato.Page.UpdateCenterPage), typeof(Dalvato.Droid.UpdateCenterPageRenderer))]
+[assembly: ExportRenderer(typeof(Dalvato.View.MyWebView), typeof(Dalvato.Droid.MyWebViewRender))]
+[assembly: ExportRenderer(typeof(Dalvato.Page.DigitalAcademyPage), typeof(Dalvato.Droid.DAPageRenderer))]
+// Every other ContentPage shown in the NavigationPage: its back arrow becomes the toolbar's backButton.
+[assembly: ExportRenderer(typeof(Xamarin.Forms.ContentPage), typeof(Dalvato.Droid.NavigationPageRenderer))]
+[assembly: ExportRenderer(typeof(Dalvato.Page.BackableContentPage), typeof(Dalvato.Droid.BackableContentPageRenderer))]
+
 namespace Dalvato.Droid
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using Android.Runtime;
 using Dalvato.View.interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dalvato.Droid.render.BaseUrlHelper))]
 namespace Dalvato.Droid.render
 {
     public class BaseUrlHelper : IBaseUrl

@@ -3,6 +3,7 @@ using Android.Runtime;
 using Android.Views.InputMethods;
 using Dalvato.View.interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dalvato.Droid.render.DroidKeyboardHelper))]
 namespace Dalvato.Droid.render
 {
     public class DroidKeyboardHelper : IKeyboardHelper

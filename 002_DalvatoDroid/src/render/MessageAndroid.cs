@@ -3,6 +3,7 @@ using Android.Runtime;
 using Android.Widget;
 using Dalvato.View.interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Dalvato.Droid.render.MessageAndroid))]
 namespace Dalvato.Droid.render
 {
     public class MessageAndroid : IMessage
