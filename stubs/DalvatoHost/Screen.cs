@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -41,7 +42,7 @@ namespace DalvatoHost
         readonly List<Line> lines = new List<Line>();
         readonly List<Dialog> dialogs = new List<Dialog>();
         readonly List<Page> shown = new List<Page>();
-        readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        readonly ConditionalWeakTable<ItemsView, ItemsState> itemViews = new ConditionalWeakTable<ItemsView, ItemsState>();
 
         public Screen(Host host) => this.host = host;
 
@@ -119,7 +120,7 @@ namespace DalvatoHost
             }
             else if (element is ItemsView items)
             {
-                foreach (View view in ItemViews(items).Values) AttachTree(view);
+                foreach (var pair in ItemViews(items)) AttachTree(pair.Value);
             }
         }
 
@@ -147,28 +148,38 @@ namespace DalvatoHost
         }
 
         /// <summary>
-        /// The views a CollectionView or CarouselView makes from its template, one per item, kept
-        /// while its ItemsSource stays the same.
+        /// The views a CollectionView or CarouselView makes from its template, one per item. They
+        /// are made again only when ItemsSource is replaced or its collection changes, since a
+        /// lazy query gives new items at each enumeration.
         /// </summary>
-        Dictionary<object, View> ItemViews(ItemsView items)
+        sealed class ItemsState
         {
-            Dictionary<object, View> views = itemViews.GetOrCreateValue(items);
-            IEnumerable source = items.ItemsSource ?? new object[0];
-            var list = source.Cast<object>().ToList();
-            if (views.Count != list.Count || list.Any(i => !views.ContainsKey(i)))
+            public object Source;
+            public bool Changed;
+            public readonly List<KeyValuePair<object, View>> Views = new List<KeyValuePair<object, View>>();
+        }
+
+        List<KeyValuePair<object, View>> ItemViews(ItemsView items)
+        {
+            ItemsState state = itemViews.GetOrCreateValue(items);
+            if (state.Source == items.ItemsSource && !state.Changed) return state.Views;
+            if (state.Source != items.ItemsSource && items.ItemsSource is INotifyCollectionChanged observable)
             {
-                views.Clear();
-                foreach (object item in list)
-                {
-                    DataTemplate template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
-                    object content = template?.CreateContent();
-                    View view = content is ViewCell cell ? cell.View : content as View ?? new Label { Text = item?.ToString() };
-                    view.Parent = items;
-                    view.BindingContext = item;
-                    views[item] = view;
-                }
+                observable.CollectionChanged += (sender, e) => state.Changed = true;
             }
-            return views;
+            state.Source = items.ItemsSource;
+            state.Changed = false;
+            state.Views.Clear();
+            foreach (object item in (items.ItemsSource ?? new object[0]).Cast<object>().ToList())
+            {
+                DataTemplate template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+                object content = template?.CreateContent();
+                View view = content is ViewCell cell ? cell.View : content as View ?? new Label { Text = item?.ToString() };
+                view.Parent = items;
+                view.BindingContext = item;
+                state.Views.Add(new KeyValuePair<object, View>(item, view));
+            }
+            return state.Views;
         }
         #endregion
 
