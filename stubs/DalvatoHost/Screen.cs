@@ -359,7 +359,8 @@ namespace DalvatoHost
         {
             Draw();
             var candidates = lines.Where(l => l.Key != null && (filter == null || filter(l))).Reverse().ToList();
-            return candidates.FirstOrDefault(l => string.Equals(l.Key, query, StringComparison.OrdinalIgnoreCase))
+            return candidates.FirstOrDefault(l => string.Equals(l.Text, query, StringComparison.OrdinalIgnoreCase))
+                ?? candidates.FirstOrDefault(l => string.Equals(l.Key, query, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(l => l.Key.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing on screen reads \"" + query + "\"");
         }
