@@ -40,6 +40,7 @@ namespace Dalvato.Page
 
         public void Init()
         {
+            if (selectedViewModelIndex == null)
                 Switcher.SelectedIndex = -1;
             
 
