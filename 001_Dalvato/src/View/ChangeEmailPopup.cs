@@ -129,6 +129,7 @@ namespace Dalvato.View {
             }
 
             DisplayAlert("Complete", message, "Ok");
+            Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new AuthPage() });
 
         }
     }
