@@ -183,7 +183,12 @@ namespace DalvatoHost
             Quitting = true;
             try
             {
-                Ui.Invoke(() => App?.SendSleep()).Wait(5000);
+                Ui.Invoke(() =>
+                {
+                    // The popup stack is the process's own: a new start begins without popups.
+                    while (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0) _ = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+                    App?.SendSleep();
+                }).Wait(5000);
                 Ui.Settle(100, 2000);
             }
             finally
