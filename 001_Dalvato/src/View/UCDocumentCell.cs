@@ -414,7 +414,7 @@ namespace Dalvato.View
                 }
                 else//User doesn't have the permission
                 {
-                  ((ContentPage)Application.Current.MainPage).Navigation.PushAsync(new ContentPage() { Content = new AuthPage(LoginCallBack)});
+                  Application.Current.MainPage.Navigation.PushAsync(new ContentPage() { Content = new AuthPage(LoginCallBack)});
                 }
             }
 
@@ -446,7 +446,7 @@ namespace Dalvato.View
                     Lang = currentFile.Languages,
                     Name = document.Title,
                 };
-                ((ContentPage)Application.Current.MainPage).Navigation.PushAsync(new PDFPage(qRhtml));
+                Application.Current.MainPage.Navigation.PushAsync(new PDFPage(qRhtml));
             }
         }
 
