@@ -263,6 +263,7 @@ namespace DalvatoHost
                     Show("camera: " + (scanner.IsScanning ? "scanning" : "off"));
                     break;
                 case ListView list:
+                    if (list.HeaderElement != null) DrawElement(text, list.HeaderElement, path, tapRow, rowDepth, indent + 1);
                     int index = 0;
                     foreach (Cell cell in Cells(list))
                     {
@@ -322,6 +323,9 @@ namespace DalvatoHost
                 }
             }
         }
+
+        static List<string> ItemsOf(Picker picker) => picker.Items.Count > 0 ? picker.Items.ToList()
+            : (picker.ItemsSource ?? new object[0]).Cast<object>().Select(i => picker.ItemDisplayBinding == null ? i?.ToString() : DisplayOf(picker, i)).ToList();
 
         static string DisplayOf(Picker picker, object item)
         {
@@ -390,8 +394,29 @@ namespace DalvatoHost
                 tabs.CurrentPage = tab;
                 return;
             }
+            if (TapLink(query)) return;
             Activate(Find(query));
         }).Wait();
+
+        /// <summary>
+        /// A link of a web view on screen, found by its text: as the renderer's web client does,
+        /// the page's Navigating handlers see it first, and it is loaded unless they cancel it.
+        /// </summary>
+        bool TapLink(string query)
+        {
+            foreach (WebView web in lines.Select(l => l.Element).OfType<WebView>().Reverse())
+            {
+                foreach (System.Text.RegularExpressions.Match link in System.Text.RegularExpressions.Regex.Matches((web.Source as HtmlWebViewSource)?.Html ?? "", "<a[^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>"))
+                {
+                    if (!string.Equals(System.Net.WebUtility.HtmlDecode(link.Groups[2].Value).Trim(), query, StringComparison.OrdinalIgnoreCase)) continue;
+                    var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, web.Source, link.Groups[1].Value);
+                    ((IWebViewController)web).SendNavigating(args);
+                    if (!args.Cancel) web.Source = link.Groups[1].Value;
+                    return true;
+                }
+            }
+            return false;
+        }
 
         static void Activate(Line line)
         {
@@ -452,8 +477,9 @@ namespace DalvatoHost
         /// </summary>
         public void Pick(string picker, string item) => host.Ui.Invoke(() =>
         {
-            Picker found = (Picker)Find(picker, l => l.Element is Picker).Element;
-            var items = found.Items.Count > 0 ? found.Items.ToList() : found.ItemsSource.Cast<object>().Select(i => found.ItemDisplayBinding == null ? i?.ToString() : DisplayOf(found, i)).ToList();
+            // Of pickers with the same title, the one that offers the item.
+            Picker found = (Picker)Find(picker, l => l.Element is Picker p && ItemsOf(p).Any(i => i != null && i.IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0)).Element;
+            var items = ItemsOf(found);
             int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
             if (index < 0) index = items.FindIndex(i => i != null && i.IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0);
             if (index < 0) throw new InvalidOperationException("the picker has no item \"" + item + "\"");
