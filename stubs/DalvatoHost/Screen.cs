@@ -112,6 +112,7 @@ namespace DalvatoHost
             foreach (Element child in Children(element)) AttachTree(child);
             if (element is ListView list)
             {
+                if (list.HeaderElement != null) AttachTree(list.HeaderElement);
                 foreach (Cell cell in Cells(list))
                 {
                     cell.SendAppearing();
@@ -263,6 +264,7 @@ namespace DalvatoHost
                     Show("camera: " + (scanner.IsScanning ? "scanning" : "off"));
                     break;
                 case ListView list:
+                    if (list.HeaderElement != null) DrawElement(text, list.HeaderElement, path, tapRow, rowDepth, indent + 1);
                     int index = 0;
                     foreach (Cell cell in Cells(list))
                     {
