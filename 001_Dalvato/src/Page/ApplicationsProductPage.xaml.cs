@@ -220,7 +220,6 @@ namespace Dalvato.Page
         private void OnL4SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var id = (e.CurrentSelection[0] as Tree);
-            _titleNames.Add(id.Name.Trim());
             Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, id.Name.Trim());
 
             navigateToProductPage(id.Id);
