@@ -40,7 +40,7 @@ namespace Dalvato.Page
             MessagingCenter.Subscribe<TitleHelper, bool>(this, "ApplicationsProductPage", SetPageTitle);
             MessagingCenter.Subscribe<TitleHelper, string>(this, "PartNumberTabTitle", SetPnPageTitle);
 
-            productsPage = FindByName("ProductPage") as ProductsPage;
+            productsPage = FindByName("ProductsPage") as ProductsPage;
             applicationsProductPage = FindByName("ApplicationsProductPage") as ApplicationsProductPage;
         }
 
