@@ -112,6 +112,7 @@ namespace DalvatoHost
             foreach (Element child in Children(element)) AttachTree(child);
             if (element is ListView list)
             {
+                if (list.HeaderElement != null) AttachTree(list.HeaderElement);
                 foreach (Cell cell in Cells(list))
                 {
                     cell.SendAppearing();
