@@ -112,6 +112,7 @@ namespace DalvatoHost
             foreach (Element child in Children(element)) AttachTree(child);
             if (element is ListView list)
             {
+                if (((IListViewController)list).HeaderElement is Element header) AttachTree(header);
                 foreach (Cell cell in Cells(list))
                 {
                     cell.SendAppearing();
@@ -263,6 +264,7 @@ namespace DalvatoHost
                     Show("camera: " + (scanner.IsScanning ? "scanning" : "off"));
                     break;
                 case ListView list:
+                    if (((IListViewController)list).HeaderElement is Element header) DrawElement(text, header, path, tapRow, rowDepth, indent + 1);
                     int index = 0;
                     foreach (Cell cell in Cells(list))
                     {
