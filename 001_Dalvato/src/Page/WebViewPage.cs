@@ -140,7 +140,7 @@ namespace Dalvato.Page
 
         /// <summary>
         /// Starts one download at a time; isRunning blocks further taps until the download reports
-        /// PENDING, FAILED or COMPLETED, or until starting it throws.
+        /// FAILED or COMPLETED, or until starting it throws.
         /// </summary>
         public void downloadPage()
         {
@@ -181,16 +181,6 @@ namespace Dalvato.Page
                                     {
                                         await DisplayAlert(downloadPageLabels.DownloadText, downloadPageLabels.DownloadProgressText, downloadPageLabels.OkText);
                                     });
-                                    break;
-                                
-                                // PENDING is treated as a lost connection and releases isRunning
-                                // so the user can retry.
-                                case DownloadFileStatus.PENDING:
-                                    Device.BeginInvokeOnMainThread(async () =>
-                                    {
-                                        await Application.Current.MainPage.DisplayAlert("Connection error", "Check your connection and retry.", "Ok", FlowDirection.LeftToRight);
-                                    });
-                                    isRunning = false;
                                     break;
                                 
                                 case DownloadFileStatus.FAILED:
