@@ -58,6 +58,11 @@ namespace Dalvato.Tests
         }
 
         /// <summary>
+        /// Holds the server (or lets it go): its connections wait unanswered, as on a stalled network.
+        /// </summary>
+        public void HoldApi(bool hold) => Process.Start("kill", (hold ? "-STOP " : "-CONT ") + api.Id).WaitForExit();
+
+        /// <summary>
         /// Starts the app (again, on the same data folder after a quit) and waits for its first
         /// screen to settle.
         /// </summary>
