@@ -367,6 +367,7 @@ namespace DalvatoHost
             return candidates.FirstOrDefault(l => string.Equals(l.Text, query, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(l => string.Equals(l.Key, query, StringComparison.OrdinalIgnoreCase))
                 ?? candidates.FirstOrDefault(l => l.Key.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0)
+                ?? candidates.FirstOrDefault(l => l.Text.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing on screen reads \"" + query + "\"");
         }
 

@@ -47,7 +47,7 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void DigitalAcademyFiltersThenOpensAVideoAndAfterLoginARestrictedPdf()
+        public void DigitalAcademyFiltersThenOpensAVideoAPublicPdfAndAfterLoginARestrictedPdf()
         {
             using (var stand = new Stand())
             {
@@ -68,6 +68,10 @@ namespace Dalvato.Tests
 
                 screen.Tap("Getting started with the C25");
                 Assert.Contains("web: " + Stand.Url + "/files/da_intro_EN.mp4", stand.WaitFor("== VideoPlayerPage"));
+                screen.Back();
+                stand.WaitFor("== Digital Academy");
+                screen.Tap("Quick guide to the C25");
+                Assert.Contains("web: " + Stand.Url + "/files/PN1001_datasheet_EN.pdf", stand.WaitFor("== PDFPageShowOnly"));
                 screen.Back();
                 stand.WaitFor("== Digital Academy");
                 screen.Tap("Wiring the C25");

@@ -22,7 +22,7 @@ namespace Dalvato.Tests
                 Assert.Equal("Products", data.GetMenuLabelFromLanguage("en").Single().PrdText);
                 Assert.NotEmpty(data.GetRoles());
                 Assert.Equal(3, data.GetAllProducts().Count());
-                Assert.Equal(2, data.GetDigitalAcademyPreview().Count());
+                Assert.Equal(3, data.GetDigitalAcademyPreview().Count());
                 Assert.Equal(4, data.GetAllManualHtml().Count());
                 Assert.Equal(2, data.getFilterByType("htlm_manual_family").Count());
                 Assert.Single(data.GetAllUCDocuments());
