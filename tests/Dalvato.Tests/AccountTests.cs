@@ -18,11 +18,7 @@ namespace Dalvato.Tests
         /// </summary>
         static Screen OpenLogin(Stand stand)
         {
-            stand.Start();
-            stand.WaitFor("[Skip]");
-            Screen screen = stand.Host.Screen;
-            screen.Tap("Skip");
-            stand.WaitFor("tabs:");
+            Screen screen = stand.FirstStart();
             screen.Tap("Profile");
             screen.Tap("Log in");
             stand.WaitFor("Forgot your password?");
@@ -32,9 +28,7 @@ namespace Dalvato.Tests
         static Screen LogIn(Stand stand, string password = "secret1")
         {
             Screen screen = OpenLogin(stand);
-            screen.Type("E-mail", "jane@example.com");
-            screen.Type("Password", password);
-            screen.Tap("[Log in]");
+            stand.LogIn(password);
             Seen(stand, "Designer\n[Request a role]");
             return screen;
         }
@@ -234,9 +228,7 @@ namespace Dalvato.Tests
                 string shown = Seen(stand, "entry \"E-mail\":\nentry \"Password\":");
                 Assert.Contains("*Profile*", shown);
 
-                screen.Type("E-mail", "jane@example.com");
-                screen.Type("Password", "secret1");
-                screen.Tap("[Log in]");
+                stand.LogIn();
                 Seen(stand, "*Jane Doe*");
                 screen.Tap("Delete account in-app");
                 Seen(stand, "alert: Delete account | Are you sure you want delete your in-app account?");

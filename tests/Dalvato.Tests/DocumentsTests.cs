@@ -9,14 +9,6 @@ namespace Dalvato.Tests
     /// </summary>
     public class DocumentsTests
     {
-        static DalvatoHost.Screen Started(Stand stand)
-        {
-            stand.Start();
-            stand.WaitFor("[Skip]");
-            stand.Host.Screen.Tap("Skip");
-            stand.WaitFor("tabs:");
-            return stand.Host.Screen;
-        }
 
         /// <summary>
         /// Through the tree to PN1001's page, on the card picked (the header picker has no title).
@@ -46,7 +38,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Started(stand);
+                var screen = stand.FirstStart();
                 OpenProduct(stand, "Documents");
                 Assert.Contains("(lock.png)\n    Service manual", stand.WaitFor("Service manual").Replace("\r", ""));
                 screen.Tap("Datasheet");
@@ -58,10 +50,7 @@ namespace Dalvato.Tests
                 screen.Tap("Service manual");
                 stand.WaitFor("Log in to open this content");
                 screen.Tap("[Log in]");
-                stand.WaitFor("entry \"Password\"");
-                screen.Type("E-mail", "jane@example.com");
-                screen.Type("Password", "secret1");
-                screen.Tap("[Log in]");
+                stand.LogIn();
                 Assert.Contains("web: " + Stand.Url + "/files/PN1001_service_IT.pdf", stand.WaitFor("== PDFPage"));
             }
         }
@@ -71,7 +60,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Started(stand);
+                var screen = stand.FirstStart();
                 OpenProduct(stand, "Documents");
                 stand.WaitFor("Datasheet");
                 screen.Tap("Datasheet");
@@ -108,7 +97,7 @@ namespace Dalvato.Tests
                 {
                     using (var writer = new StreamWriter(zip.CreateEntry("../escaped.htm").Open())) writer.Write("<p>out</p>");
                 }
-                var screen = Started(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Services");
                 stand.WaitFor("Update Center");
                 screen.Tap("Manuals");
@@ -155,7 +144,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Started(stand);
+                var screen = stand.FirstStart();
                 OpenProduct(stand, "Schemes");
                 stand.WaitFor("(S-1001_thumb.png)");
                 screen.Tap("S-1001_thumb.png");
@@ -180,7 +169,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Started(stand);
+                var screen = stand.FirstStart();
                 ToArchive(stand);
                 stand.WaitFor("Your archive is empty");
 

@@ -16,17 +16,6 @@ namespace Dalvato.Tests
     {
         static readonly string NL = Environment.NewLine;
 
-        /// <summary>
-        /// The first start, past the tour, to the tab bar.
-        /// </summary>
-        static Screen Open(Stand stand)
-        {
-            stand.Start();
-            stand.WaitFor("[Skip]");
-            stand.Host.Screen.Tap("Skip");
-            stand.WaitFor("tabs:");
-            return stand.Host.Screen;
-        }
 
         /// <summary>
         /// The product tabs' header below level 1: the back button, then the title.
@@ -45,7 +34,7 @@ namespace Dalvato.Tests
 
         static Screen SearchTab(Stand stand)
         {
-            Screen screen = Open(stand);
+            Screen screen = stand.FirstStart();
             screen.Tap("Products");
             stand.WaitFor("PART NUMBER");
             screen.Tap("PART NUMBER");
@@ -77,7 +66,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                Screen screen = Open(stand);
+                Screen screen = stand.FirstStart();
                 string home = stand.WaitFor("(carousel_en_2.png)");
                 Assert.Contains("== HomePageCaroussel" + NL, home);
                 Assert.Contains("(carousel_en_1.png)", home);
@@ -96,7 +85,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                Screen screen = Open(stand);
+                Screen screen = stand.FirstStart();
                 screen.Tap("Products");
                 stand.WaitFor("Pumps");
                 screen.Tap("Pumps");
@@ -221,10 +210,7 @@ namespace Dalvato.Tests
 
                 screen.Tap("Profile");
                 screen.Tap("Log in");
-                stand.WaitFor("entry \"Password\"");
-                screen.Type("E-mail", "jane@example.com");
-                screen.Type("Password", "secret1");
-                screen.Tap("[Log in]");
+                stand.LogIn();
                 stand.WaitFor("Jane Doe");
                 screen.Tap("Products");
                 stand.WaitFor("entry \"Enter a part number\"");

@@ -12,14 +12,6 @@ namespace Dalvato.Tests
     /// </summary>
     public class ServicesAndProfileTests
     {
-        static Screen Open(Stand stand)
-        {
-            stand.Start();
-            stand.WaitFor("[Skip]");
-            stand.Host.Screen.Tap("Skip");
-            stand.WaitFor("tabs:");
-            return stand.Host.Screen;
-        }
 
         static string Settled(Stand stand)
         {
@@ -27,13 +19,6 @@ namespace Dalvato.Tests
             return stand.Host.Screen.Read();
         }
 
-        static void LogIn(Stand stand)
-        {
-            stand.WaitFor("entry \"Password\"");
-            stand.Host.Screen.Type("E-mail", "jane@example.com");
-            stand.Host.Screen.Type("Password", "secret1");
-            stand.Host.Screen.Tap("[Log in]");
-        }
 
         /// <summary>The stand-in's Update Center data changed before the app first asks for it.</summary>
         static void EditUpdateCenter(Stand stand, System.Action<JObject> edit)
@@ -51,7 +36,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Digital Academy");
                 stand.WaitFor("Wiring the C25");
                 screen.Tap("ico_filter");
@@ -77,7 +62,7 @@ namespace Dalvato.Tests
                 screen.Tap("Wiring the C25");
                 stand.WaitFor("Log in to open this content");
                 screen.Tap("[Log in]");
-                LogIn(stand);
+                stand.LogIn();
                 Assert.Contains("web: " + Stand.Url + "/files/da_wiring_EN.pdf", stand.WaitFor("== PDFPageShowOnly"));
             }
         }
@@ -87,7 +72,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Services");
                 screen.Tap("QR code");
                 stand.WaitFor("camera: scanning");
@@ -121,7 +106,7 @@ namespace Dalvato.Tests
             using (var stand = new Stand())
             {
                 EditUpdateCenter(stand, uc => uc["ihub"] = new JArray());
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Services");
                 screen.Tap("Update Center");
                 string shown = stand.WaitFor("Circulator C25");
@@ -137,7 +122,7 @@ namespace Dalvato.Tests
             using (var stand = new Stand())
             {
                 EditUpdateCenter(stand, uc => ((JArray)uc["docs"]).Add(new JObject { ["documentID"] = "D-1001-2" }));
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Services");
                 screen.Tap("Update Center");
                 Assert.Contains("    2023-11-02\n    (ico_cartella.png)\n    1 MB", stand.WaitFor("C25 configurator"));
@@ -149,7 +134,7 @@ namespace Dalvato.Tests
                 screen.Back();
                 stand.WaitFor("Service manual");
                 screen.Tap("Service manual");
-                LogIn(stand);
+                stand.LogIn();
                 stand.WaitFor("web: " + Stand.Url + "/files/PN1001_service_EN.pdf");
                 screen.Back();
                 stand.WaitFor("Circulator C25");
@@ -167,14 +152,14 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.NewToken("tok-1");
                 screen.Tap("Services");
                 screen.Tap("Update Center");
                 screen.Tap("ico_uc_prefs");
                 stand.WaitFor("Log in to open this content");
                 screen.Tap("[Log in]");
-                LogIn(stand);
+                stand.LogIn();
                 stand.WaitFor("Notifications sent to jane@example.com");
                 screen.Back();
                 stand.WaitFor("ico_uc_prefs");
@@ -188,7 +173,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Support");
                 stand.WaitFor("Technical support for United Kingdom: call +44 20 7946 0001");
                 screen.Tap("support.uk@example.com");
@@ -205,7 +190,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Profile");
                 screen.Tap("Country");
                 stand.WaitFor("[Go]");
@@ -227,7 +212,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Profile");
                 screen.Tap("Feedback");
                 foreach (string type in new[] { "Bug", "Improvement" })
@@ -252,7 +237,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.NewToken("tok-1");
                 screen.NewToken("tok-2");
                 stand.Host.Ui.Settle();
@@ -270,7 +255,7 @@ namespace Dalvato.Tests
         {
             using (var stand = new Stand())
             {
-                var screen = Open(stand);
+                var screen = stand.FirstStart();
                 screen.Tap("Services");
                 screen.Tap("QR code");
                 stand.WaitFor("camera: scanning");

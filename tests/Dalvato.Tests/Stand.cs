@@ -75,6 +75,29 @@ namespace Dalvato.Tests
         }
 
         /// <summary>
+        /// The first start, past the tour, to the tab bar.
+        /// </summary>
+        public Screen FirstStart()
+        {
+            Start();
+            WaitFor("[Skip]");
+            Host.Screen.Tap("Skip");
+            WaitFor("tabs:");
+            return Host.Screen;
+        }
+
+        /// <summary>
+        /// Logs in as the stand-in's seeded user on the login form on screen.
+        /// </summary>
+        public void LogIn(string password = "secret1")
+        {
+            WaitFor("entry \"Password\"");
+            Host.Screen.Type("E-mail", "jane@example.com");
+            Host.Screen.Type("Password", password);
+            Host.Screen.Tap("[Log in]");
+        }
+
+        /// <summary>
         /// Polls the screen until it shows the text; fails with the screen read last.
         /// </summary>
         public string WaitFor(string text, int timeoutMs = 20000)
