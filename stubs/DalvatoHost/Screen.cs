@@ -244,7 +244,7 @@ namespace DalvatoHost
                     Show("editor \"" + editor.Placeholder + "\": " + editor.Text, editor.Placeholder);
                     break;
                 case Picker picker:
-                    var items = picker.Items.Count > 0 ? picker.Items.ToList() : (picker.ItemsSource ?? new object[0]).Cast<object>().Select(i => picker.ItemDisplayBinding == null ? i?.ToString() : DisplayOf(picker, i)).ToList();
+                    var items = ItemsOf(picker);
                     Show("picker \"" + picker.Title + "\": " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "") + "  {" + string.Join(" | ", items) + "}", picker.Title);
                     break;
                 case CheckBox check:
