@@ -127,8 +127,9 @@ namespace DalvatoHost
 
         static IEnumerable<Element> Children(Element element)
         {
-            if (element is Page) return ((IElementController)element).LogicalChildren.Where(c => !(c is Page) || element is MultiPage<Page> == false && !(element is NavigationPage));
-            return ((IElementController)element).LogicalChildren;
+            var children = ((IElementController)element).LogicalChildren;
+            // The pages of a tabbed or navigation page are reached through the current-page chain.
+            return element is MultiPage<Page> || element is NavigationPage ? children.Where(c => !(c is Page)) : children;
         }
 
         static IEnumerable<Cell> Cells(ListView list)
