@@ -240,10 +240,11 @@ namespace Dalvato.Tests
                 var screen = stand.FirstStart();
                 screen.NewToken("tok-1");
                 screen.NewToken("tok-2");
-                stand.Host.Ui.Settle();
+                string tokens = Path.Combine(stand.ApiData, "tokens.jsonl");
+                System.Threading.SpinWait.SpinUntil(() => File.Exists(tokens) && File.ReadAllLines(tokens).Length >= 2, 10000);
                 stand.Host.Dispose();
                 // Apps of earlier tests in this process are still subscribed and send again.
-                var sent = File.ReadAllLines(Path.Combine(stand.ApiData, "tokens.jsonl")).Select(JObject.Parse).Select(t => ((string)t["token"], (string)t["oldToken"])).ToList();
+                var sent = File.ReadAllLines(tokens).Select(JObject.Parse).Select(t => ((string)t["token"], (string)t["oldToken"])).ToList();
                 Assert.Contains(("tok-1", (string)null), sent);
                 Assert.Contains(("tok-2", "tok-1"), sent);
                 Assert.Equal("tok-2", (string)JObject.Parse(File.ReadAllText(Path.Combine(stand.HostData, "properties.json")))["token"]);
