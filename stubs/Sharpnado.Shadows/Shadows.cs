@@ -17,9 +17,7 @@ namespace Sharpnado.Shades
             typeof(int),
             typeof(Shadows),
             0,
-            validateValue: (bindable, value) => (int)value >= 0,
-            propertyChanged: (bindable, oldValue, newValue) =>
-                Initializer.LogDebug($"{bindable.GetType().Name}: shadow corner radius {oldValue} -> {newValue}"));
+            validateValue: (bindable, value) => (int)value >= 0);
 
         public static int GetCornerRadius(BindableObject view)
         {

@@ -1,5 +1,4 @@
 // Stand-in for the Sharpnado.Tabs package, written for this app (members the app uses only).
-using System.Diagnostics;
 using Xamarin.Forms;
 
 [assembly: XmlnsDefinition("http://sharpnado.com", "Sharpnado.Tabs")]
@@ -7,35 +6,16 @@ using Xamarin.Forms;
 namespace Sharpnado.Tabs
 {
     /// <summary>
-    /// Start-up call of the tabs library. Nothing needs setting up here besides the logging
-    /// switches, which the tab host and view switcher follow for their messages.
+    /// Start-up call of the tabs library. The stand-in has nothing to set up, so it only
+    /// records the call.
     /// </summary>
     public static class Initializer
     {
-        private static bool loggerEnabled;
-        private static bool debugLogEnabled;
+        public static bool IsInitialized { get; private set; }
 
         public static void Initialize(bool loggerEnable, bool debugLogEnable)
         {
-            loggerEnabled = loggerEnable;
-            debugLogEnabled = debugLogEnable;
-            Log("initialized");
-        }
-
-        internal static void Log(string message)
-        {
-            if (loggerEnabled)
-            {
-                Trace.WriteLine("Sharpnado.Tabs: " + message);
-            }
-        }
-
-        internal static void LogDebug(string message)
-        {
-            if (loggerEnabled && debugLogEnabled)
-            {
-                Trace.WriteLine("Sharpnado.Tabs [debug]: " + message);
-            }
+            IsInitialized = true;
         }
     }
 }

@@ -172,7 +172,6 @@ namespace Sharpnado.Tabs
         private void OnSelectedIndexChanged(int oldIndex, int newIndex)
         {
             MarkSelectedTab();
-            Initializer.LogDebug($"TabHostView: selected tab {oldIndex} -> {newIndex}");
             SelectedTabIndexChanged?.Invoke(this, new SelectedPositionChangedEventArgs(newIndex));
         }
 

@@ -62,8 +62,6 @@ namespace Sharpnado.Tabs
                     _ = FadeIn(child);
                 }
             }
-
-            Initializer.LogDebug($"ViewSwitcher: showing child {selected} of {Children.Count}");
         }
 
         private static async Task FadeIn(View view)
