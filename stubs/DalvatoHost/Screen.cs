@@ -193,6 +193,8 @@ namespace DalvatoHost
 
         string Draw()
         {
+            // What is read or acted on is what the renderers have shown, even before the UI thread idled.
+            Sync();
             lines.Clear();
             var text = new StringBuilder();
             List<Page> pages = Pages();
