@@ -385,7 +385,7 @@ namespace DalvatoHost
             if (dialog != null)
             {
                 string button = dialog.Buttons.FirstOrDefault(b => string.Equals(b, query, StringComparison.OrdinalIgnoreCase))
-                    ?? throw new InvalidOperationException("the dialog has no button \"" + query + "\"");
+                    ?? throw new InvalidOperationException(dialog.Text + ": the dialog has no button \"" + query + "\"");
                 dialogs.Remove(dialog);
                 dialog.Answer(button);
                 return;

@@ -30,6 +30,8 @@ namespace Dalvato.Tests
             Screen screen = OpenLogin(stand);
             stand.LogIn(password);
             Seen(stand, "Designer\n[Request a role]");
+            // A login builds the profile twice, so a second role fetch may still be running.
+            stand.Host.Ui.Settle(1000, 30000);
             return screen;
         }
 
@@ -229,7 +231,8 @@ namespace Dalvato.Tests
                 Assert.Contains("*Profile*", shown);
 
                 stand.LogIn();
-                Seen(stand, "*Jane Doe*");
+                Seen(stand, "Designer\n[Request a role]");
+                stand.Host.Ui.Settle(1000, 30000);
                 screen.Tap("Delete account in-app");
                 Seen(stand, "alert: Delete account | Are you sure you want delete your in-app account?");
                 screen.Tap("Cancel");
