@@ -165,12 +165,13 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void RequestRole_SendsItAndTheRoleShowsAsWaiting()
+        public void RequestRole_SendsIt_TheAlertSaysSo_AndTheRoleShowsAsWaiting()
         {
             using (var stand = new Stand())
             {
                 Screen screen = LogIn(stand);
                 screen.Tap("[Request a role]");
+                Seen(stand, "alert: Complete | Role request sent");
                 Seen(stand, "Designer\nWaiting for approval");
                 Assert.DoesNotContain("[Request a role]", screen.Read());
             }
@@ -191,7 +192,7 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void ChangePassword_PopupRefusesDifferentPasswords_StandInRefusesAWrongOldOne_AGoodChangeLogsOut()
+        public void ChangePassword_PopupRefusesDifferentPasswords_StandInRefusesAWrongOldOne_AGoodChangeLogsOutAndLocksTheRestrictedDocuments()
         {
             using (var stand = new Stand())
             {
@@ -217,6 +218,10 @@ namespace Dalvato.Tests
                 Seen(stand, "alert: Complete | Password changed");
                 Seen(stand, "entry \"E-mail\":\nentry \"Password\":");
                 Assert.Contains("\"password\": \"newpass1\"", Accounts(stand));
+                screen.Tap("Ok");
+                screen.Back();
+                DocumentsTests.OpenProduct(stand, "Documents");
+                Assert.Contains("(lock.png)\nService manual", Seen(stand, "Service manual"));
             }
         }
 

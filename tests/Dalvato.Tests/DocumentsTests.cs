@@ -13,7 +13,7 @@ namespace Dalvato.Tests
         /// <summary>
         /// Through the tree to PN1001's page, on the card picked (the header picker has no title).
         /// </summary>
-        static void OpenProduct(Stand stand, string card)
+        internal static void OpenProduct(Stand stand, string card)
         {
             foreach (string row in new[] { "Products", "Pumps", "Circulators", "Wet-rotor circulators", "Circulator C25" })
             {

@@ -68,7 +68,7 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void QrCodesOpenNothingAManualAChoiceOfManualsAProductAndAPdf()
+        public void QrCodesOpenNothingAManualAChoiceOfManualsAProductAndAPdfAfterWhichTheNextCodeIsRead()
         {
             using (var stand = new Stand())
             {
@@ -97,6 +97,8 @@ namespace Dalvato.Tests
                 screen.Scan("DV-PDF-1001");
                 stand.Host.Ui.Settle();
                 Assert.Equal(Stand.Url + "/files/PN1001_datasheet_EN.pdf", stand.Host.OpenedUris.Single());
+                screen.Scan("DV-PRD-2001");
+                stand.WaitFor("(PN2001.png)");
             }
         }
 
@@ -186,7 +188,7 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void CountrySavesOnlyAfterAChangeAndItalianRelabelsTabsAndContent()
+        public void CountrySavesOnlyAfterAChangeOfBothPickedAndItalianRelabelsTabsAndContent()
         {
             using (var stand = new Stand())
             {
@@ -196,8 +198,10 @@ namespace Dalvato.Tests
                 stand.WaitFor("[Go]");
                 screen.Tap("[Go]");
                 Assert.Contains("[Go]", Settled(stand));
+                screen.Pick("Select", "Italiano"); // the culture has no region (Stand): no country is chosen yet
+                screen.Tap("[Go]");
+                Assert.Contains("[Go]", Settled(stand));
                 screen.Pick("Select", "Italy");
-                screen.Pick("Select", "Italiano");
                 screen.Tap("[Go]");
                 stand.WaitFor("tabs: Prodotti | Servizi | Digital Academy | Assistenza | *Profilo*", 60000);
                 screen.Tap("Digital Academy");
@@ -252,7 +256,7 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void ACancelledLanguageChoiceKeepsScanningAndWithoutTheServerQrAndFeedbackShowAConnectionError()
+        public void ACancelledLanguageChoiceKeepsScanningAndWithoutTheServerQrAndFeedbackShowAConnectionErrorAfterWhichTheNextCodeIsRead()
         {
             using (var stand = new Stand())
             {
@@ -268,6 +272,11 @@ namespace Dalvato.Tests
                 screen.Scan("DV-HTM-2052");
                 stand.WaitFor("!! alert: Connection error | Check your connection and retry.");
                 screen.Tap("Ok");
+                stand.StartApi();
+                screen.Scan("DV-PRD-2001");
+                stand.WaitFor("(PN2001.png)");
+                screen.Back();
+                stand.StopApi();
 
                 screen.Tap("Profile");
                 screen.Tap("Feedback");

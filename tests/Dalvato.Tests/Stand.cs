@@ -28,7 +28,14 @@ namespace Dalvato.Tests
         public string HostData => Path.Combine(root, "host");
         public Host Host { get; private set; }
 
-        static Stand() => Environment.SetEnvironmentVariable("DALVATO_URL", Url);
+        /// <summary>
+        /// The app reads the server from DALVATO_URL; the device's culture has no region, whatever the machine's.
+        /// </summary>
+        static Stand()
+        {
+            Environment.SetEnvironmentVariable("DALVATO_URL", Url);
+            System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
+        }
 
         public Stand()
         {

@@ -177,10 +177,9 @@ namespace Dalvato.Page
 
             countryPicker.SelectedIndexChanged += (sender, args) =>
             {
-                // Save is enabled only when either picker differs from the values loaded at start.
-                // If the other picker has nothing selected, SelectedIndex is -1 and the indexer
-                // throws.
-                if (currentCountry != countryPicker.Items[countryPicker.SelectedIndex] || currentLang != languagePicker.Items[languagePicker.SelectedIndex])
+                // Save is enabled only when both pickers hold a choice and either differs from the
+                // values loaded at start.
+                if (countryPicker.SelectedIndex >= 0 && languagePicker.SelectedIndex >= 0 && (currentCountry != countryPicker.Items[countryPicker.SelectedIndex] || currentLang != languagePicker.Items[languagePicker.SelectedIndex]))
                 {
                     saveButton.IsEnabled = true;
                 }
@@ -192,7 +191,7 @@ namespace Dalvato.Page
 
             languagePicker.SelectedIndexChanged += (sender, args) =>
             {
-                if (currentCountry != countryPicker.Items[countryPicker.SelectedIndex] || currentLang != languagePicker.Items[languagePicker.SelectedIndex])
+                if (countryPicker.SelectedIndex >= 0 && languagePicker.SelectedIndex >= 0 && (currentCountry != countryPicker.Items[countryPicker.SelectedIndex] || currentLang != languagePicker.Items[languagePicker.SelectedIndex]))
                 {
                     saveButton.IsEnabled = true;
                 } else

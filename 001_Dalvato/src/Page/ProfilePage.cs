@@ -351,7 +351,7 @@ namespace Dalvato.Page
             {
 
                 _ = App.Current.MainPage.Navigation.PopPopupAsync();
-                _ = App.mainPageCS.DisplayAlert("Connection error", "Check your connection and retry.", "Ok", FlowDirection.LeftToRight);
+                _ = App.Current.MainPage.DisplayAlert("Connection error", "Check your connection and retry.", "Ok", FlowDirection.LeftToRight);
             }
         }
 
@@ -363,11 +363,11 @@ namespace Dalvato.Page
         {
             if(!success)
             {
-                App.mainPageCS.DisplayAlert("Error", message, "Ok");
+                App.Current.MainPage.DisplayAlert("Error", message, "Ok");
             }
             else
             {
-                App.mainPageCS.DisplayAlert("Complete", message, "Ok");
+                App.Current.MainPage.DisplayAlert("Complete", message, "Ok");
             }
             // AuthPage is wrapped in a new ContentPage before it is pushed onto the main
             // navigation stack.

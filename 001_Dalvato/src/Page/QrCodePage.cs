@@ -269,6 +269,7 @@ namespace Dalvato.Page
             catch (Exception)
             {
                 _ = Application.Current.MainPage.DisplayAlert("Connection error", "Check your connection and retry.", "Ok");
+                zxing.IsAnalyzing = true;
             }
             finally
             {
@@ -292,6 +293,7 @@ namespace Dalvato.Page
         public void openPDF(QRpdf qrPdf)
         {
             Device.OpenUri(new Uri(qrPdf.Resource));
+            zxing.IsAnalyzing = true;
         }
 
         public async void openHTML(QRhtml qrHtml)

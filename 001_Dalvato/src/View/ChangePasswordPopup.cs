@@ -172,6 +172,7 @@ namespace Dalvato.View {
         /// </summary>
         private async void logout() {
             Application.Current.Properties.Remove("user_id");
+            Application.Current.Properties.Remove("roles");
             await Application.Current.MainPage.Navigation.PushAsync(new ContentPage {
                 Content = new AuthPage()
             });

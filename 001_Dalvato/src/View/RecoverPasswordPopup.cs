@@ -130,7 +130,7 @@ namespace Dalvato.View
                 // Any exception, including one thrown inside onResult, ends up here as a
                 // connection error alert.
                 Application.Current.MainPage.Navigation.PopPopupAsync();
-                App.mainPageCS.DisplayAlert("Connection error", "Check your connection and retry.", "Ok", FlowDirection.LeftToRight);
+                Application.Current.MainPage.DisplayAlert("Connection error", "Check your connection and retry.", "Ok", FlowDirection.LeftToRight);
 
 
             }
