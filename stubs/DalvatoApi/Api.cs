@@ -427,7 +427,6 @@ class Api
     JToken GetUcPreferences(Params p)
     {
         var email = p.Need("email");
-        p.Need("token");
         var country = Country(p);
         var lang = Lang(p);
         var account = ByEmail(LoadAccounts(), email);

@@ -100,10 +100,10 @@ namespace Plugin.DownloadManager
         }
 
         /// <summary>
-        /// The app names each download through the "filename" and "format" entries it passes with
-        /// the headers (e.g. "Manual" and ".zip"; its download URLs end in a shared script name such
-        /// as downloader.php), so those give the local name. Without a "filename" entry the URL's
-        /// last segment is used, with the format appended when that segment has no extension.
+        /// As the package does, the local name is the URL's last segment. Where that segment has no
+        /// extension (a script's address), the "filename" and "format" entries the app passes with
+        /// the headers (e.g. "Manual" and ".zip") give the name; without a "filename" entry the
+        /// segment is used, with the format appended.
         /// </summary>
         private static string FileNameFor(Uri uri, IDictionary<string, string> headers)
         {
@@ -112,12 +112,10 @@ namespace Plugin.DownloadManager
             name = name?.Trim();
             format = format?.Trim();
 
-            bool fromUrl = string.IsNullOrEmpty(name);
-            if (fromUrl)
-            {
-                string path = uri.AbsolutePath;
-                name = Uri.UnescapeDataString(path.Substring(path.LastIndexOf('/') + 1));
-            }
+            string path = uri.AbsolutePath;
+            string segment = Uri.UnescapeDataString(path.Substring(path.LastIndexOf('/') + 1));
+            bool fromUrl = string.IsNullOrEmpty(name) || !string.IsNullOrEmpty(Path.GetExtension(segment));
+            if (fromUrl) name = segment;
 
             if (!string.IsNullOrEmpty(format))
             {

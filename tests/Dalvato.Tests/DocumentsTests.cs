@@ -56,7 +56,7 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void APdfDownloadsOnceIntoTheDataFolderAndTheArchive()
+        public void APdfDownloadsOnceIntoTheDataFolderAndTheArchive_EachLanguageToItsOwnFile()
         {
             using (var stand = new Stand())
             {
@@ -73,15 +73,36 @@ namespace Dalvato.Tests
                 screen.Tap("ico_dwl_outline");
                 stand.HoldApi(false);
                 Assert.DoesNotContain("Downloading...", stand.WaitFor("Download complete"));
-                Assert.True(File.Exists(Downloads(stand, "Datasheet.pdf")));
+                Assert.True(File.Exists(Downloads(stand, "PN1001_datasheet_EN.pdf")));
 
+                screen.Tap("OK");
+                screen.Tap("ico_back");
+                stand.WaitFor("Service manual");
+                screen.Pick("", "IT"); // the last untitled row picker (Service manual), then the one still on EN
+                screen.Pick("picker \"\": EN  {EN | IT}", "IT");
+                screen.Tap("Datasheet");
+                stand.WaitFor("== PDFPage");
+                screen.Tap("ico_dwl_outline");
+                stand.WaitFor("Download complete");
+                Assert.True(File.Exists(Downloads(stand, "PN1001_datasheet_IT.pdf")));
+                screen.Tap("OK");
                 screen.Tap("OK");
                 screen.Tap("ico_back");
                 stand.WaitFor("Service manual");
                 screen.Tap("ico_back");
                 stand.WaitFor("tabs:");
                 ToArchive(stand);
-                Assert.Contains("(ico_eye.png)\n    Datasheet\n    EN", stand.WaitFor("(ico_trash.png)").Replace("\r", ""));
+                Assert.Contains("(ico_eye.png)\n    Datasheet\n    IT", stand.WaitFor("(ico_trash.png)").Replace("\r", ""));
+                foreach (string lang in new[] { "EN", "IT" })
+                {
+                    screen.Tap("Datasheet"); // the last entry, the EN one until it is deleted
+                    Assert.Contains("web: " + Downloads(stand, "PN1001_datasheet_" + lang + ".pdf"), stand.WaitFor("== LocalPDF"));
+                    screen.Tap("ico_back");
+                    stand.WaitFor("(ico_trash.png)");
+                    screen.Tap("ico_trash.png");
+                    screen.Tap("OK");
+                    stand.Host.Ui.Settle();
+                }
             }
         }
 
@@ -200,7 +221,7 @@ namespace Dalvato.Tests
                 Assert.True(archive.IndexOf("S-1001_v1") < archive.IndexOf("Datasheet"), archive);
 
                 screen.Tap("Datasheet");
-                Assert.Contains("web: " + Downloads(stand, "Datasheet.pdf"), stand.WaitFor("== LocalPDF"));
+                Assert.Contains("web: " + Downloads(stand, "PN1001_datasheet_EN.pdf"), stand.WaitFor("== LocalPDF"));
                 screen.Tap("ico_back");
                 stand.WaitFor("Datasheet");
                 screen.Tap("S-1001_v1");

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Dalvato.Page;
 using Dalvato.Renderer;
 using Dalvato.renrelor.web;
 using Dalvato.request;
@@ -39,6 +40,21 @@ namespace Dalvato.Tests
                 bool? sent = null;
                 await Request.SendFeedback(country, "bug", "text", "a@b.it", new DeviceAndScreenInfo(), (ok, message) => sent = ok, false);
                 Assert.False(sent);
+            }
+        }
+
+        [Fact]
+        public async Task AFailedTreeLevelFetchLeavesThatLevelEmptyRatherThanAnotherBranchsRows()
+        {
+            using (var stand = new Stand())
+            {
+                stand.FirstStart();
+                var country = new Country { Code = "GB", Language = "en" };
+                await Request.GetTreeL2(country, "L1-10", false);
+                Assert.NotEmpty(HomePage.dataAccess.GetTreeFromLevel(2));
+                stand.StopApi();
+                await Request.GetTreeL2(country, "L1-20", false);
+                Assert.Empty(HomePage.dataAccess.GetTreeFromLevel(2));
             }
         }
     }

@@ -150,12 +150,11 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void UpdateCenterPreferencesAskForALoginThenShowTheServersPage()
+        public void UpdateCenterPreferencesAskForALoginThenShowTheServersPageWithNoPushTokenYet()
         {
             using (var stand = new Stand())
             {
                 var screen = stand.FirstStart();
-                screen.NewToken("tok-1");
                 screen.Tap("Services");
                 screen.Tap("Update Center");
                 screen.Tap("ico_uc_prefs");

@@ -211,15 +211,15 @@ namespace Dalvato.request
         }
 
         /// <summary>
-        /// Its callers are async void without a catch, so a failure leaves the stored level as it
-        /// was.
+        /// Its callers are async void without a catch, so a failure is swallowed here. The stored
+        /// rows of the level belong to the parent fetched last, so a failure leaves the level empty.
         /// </summary>
         private static async Task SaveTreeLevel(Country c, int level, bool jump, params string[] ancestors)
         {
+            Data.DeleteTreeFromLevel(level);
             try
             {
                 IEnumerable<Tree> trees = await FetchTree(c, level, jump, ancestors);
-                Data.DeleteTreeFromLevel(level);
                 foreach (Tree tree in trees) Data.SaveTree(tree);
             }
             catch (Exception)
