@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Dalvato.Page;
+using Dalvato.View;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -248,7 +249,10 @@ namespace DalvatoHost
                     break;
                 case Picker picker:
                     var items = ItemsOf(picker);
-                    Show("picker \"" + picker.Title + "\": " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "") + "  {" + string.Join(" | ", items) + "}", picker.Title);
+                    // A multi-choice picker's field shows its ticked items, as its renderer does.
+                    string chosen = picker is MultiChoicePicker multi ? string.Join(", ", items.Where((item, i) => multi.MultiSelected[i]))
+                        : picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "";
+                    Show("picker \"" + picker.Title + "\": " + chosen + "  {" + string.Join(" | ", items) + "}", picker.Title);
                     break;
                 case CheckBox check:
                     Show(check.IsChecked ? "[x]" : "[ ]");
@@ -478,7 +482,8 @@ namespace DalvatoHost
         }).Wait();
 
         /// <summary>
-        /// Picks the item of a picker (found by its title) that reads the text.
+        /// Picks the item of a picker (found by its title) that reads the text; on a multi-choice
+        /// picker, ticks it or clears its tick.
         /// </summary>
         public void Pick(string picker, string item) => host.Ui.Invoke(() =>
         {
@@ -488,6 +493,17 @@ namespace DalvatoHost
             int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
             if (index < 0) index = items.FindIndex(i => i != null && i.IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0);
             if (index < 0) throw new InvalidOperationException("the picker has no item \"" + item + "\"");
+            if (found is MultiChoicePicker multi)
+            {
+                // As its renderer's dialog: focused while open, the item's tick turned over on
+                // confirm, and the unfocusing on close tells the page.
+                var ticks = multi.MultiSelected.ToList();
+                ticks[index] = !ticks[index];
+                ((IElementController)multi).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                multi.MultiSelected = ticks;
+                ((IElementController)multi).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                return;
+            }
             found.SelectedIndex = index;
         }).Wait();
 

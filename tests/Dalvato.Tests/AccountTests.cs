@@ -129,13 +129,18 @@ namespace Dalvato.Tests
         }
 
         [Fact]
-        public void Register_PrivacyPageMarksThePolicyRead_TheBoxMustBeTicked_ATakenEmailIsRefused_ANewOneIsAccepted()
+        public void Register_PrivacyPageMarksThePolicyRead_TheBoxMustBeTicked_ATakenEmailIsRefused_ANewOneIsAcceptedWithItsUserTypeWaiting()
         {
             using (var stand = new Stand())
             {
                 Screen screen = OpenLogin(stand);
                 screen.Tap("Create an account");
                 stand.WaitFor("[Sign up]");
+                Assert.DoesNotContain("CITTÀ", screen.Read());
+                screen.Pick("User type", "Installer");
+                screen.Pick("User type", "Designer");
+                screen.Pick("User type", "Installer");
+                Assert.Contains("picker \"User type\": Designer  {Installer | Designer | Distributor}", Seen(stand, "entry \"CITTÀ\""));
                 screen.Type("First name", "Ann");
                 screen.Type("Last name", "Smith");
                 screen.Type("E-mail", "jane@example.com");
@@ -160,7 +165,9 @@ namespace Dalvato.Tests
                 screen.Type("E-mail", "ann@example.com");
                 screen.Tap("[Sign up]");
                 Seen(stand, "Ann Smith\nE-mail\nann@example.com");
-                Assert.Contains("\"email\": \"ann@example.com\"", Accounts(stand));
+                Seen(stand, "Designer\nWaiting for approval");
+                var ann = Newtonsoft.Json.Linq.JArray.Parse(Accounts(stand)).Single(a => (string)a["email"] == "ann@example.com");
+                Assert.Equal("7 request", string.Join(",", ann["roles"].Select(r => r["id"] + " " + r["status"])));
             }
         }
 
