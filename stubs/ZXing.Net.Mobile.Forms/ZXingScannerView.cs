@@ -6,9 +6,6 @@ using Xamarin.Forms;
 
 namespace ZXing.Net.Mobile.Forms
 {
-    /// <summary>The handler of <see cref="ZXingScannerView.OnScanResult"/>.</summary>
-    public delegate void ScanResultDelegate(Result result);
-
     /// <summary>
     /// The camera view. A code read is passed on through <see cref="OnScanResult"/> only while
     /// both <see cref="IsScanning"/> (the camera runs) and <see cref="IsAnalyzing"/> (frames are
@@ -16,6 +13,9 @@ namespace ZXing.Net.Mobile.Forms
     /// </summary>
     public class ZXingScannerView : View
     {
+        /// <summary>The handler of <see cref="OnScanResult"/>, nested here as in the package.</summary>
+        public delegate void ScanResultDelegate(Result result);
+
         public static readonly BindableProperty IsScanningProperty = BindableProperty.Create(
             nameof(IsScanning), typeof(bool), typeof(ZXingScannerView), false, BindingMode.TwoWay);
 
