@@ -216,14 +216,15 @@ namespace Dalvato.request
         /// </summary>
         private static async Task SaveTreeLevel(Country c, int level, bool jump, params string[] ancestors)
         {
-            Data.DeleteTreeFromLevel(level);
             try
             {
                 IEnumerable<Tree> trees = await FetchTree(c, level, jump, ancestors);
+                Data.DeleteTreeFromLevel(level);
                 foreach (Tree tree in trees) Data.SaveTree(tree);
             }
             catch (Exception)
             {
+                Data.DeleteTreeFromLevel(level);
             }
         }
 
