@@ -120,7 +120,8 @@ namespace Dalvato
                 }
             }catch (Exception ex)
             {
-
+                // The start cannot go on: the page on screen says so.
+                await MainPage.DisplayAlert("Connection error", "Check your connection and retry.", "Ok");
             }
         }
 

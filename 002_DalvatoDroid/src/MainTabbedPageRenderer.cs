@@ -177,6 +177,7 @@ namespace Dalvato.Droid
         private Android.Views.View ucPrefsButton;
         private Page.UpdateCenterPage updateCenterPage;
         private AndroidX.AppCompat.Widget.Toolbar toolbar;
+        private EventHandler callToNativeHandler;
 
         public UpdateCenterPageRenderer(Android.Content.Context context) : base(context)
         {
@@ -186,9 +187,12 @@ namespace Dalvato.Droid
         {
             base.OnElementChanged(e);
             
+            if (e.OldElement != null) {
+                updateCenterPage.CallToNativeMethod -= callToNativeHandler;
+            }
             if (e.NewElement != null) {
                 updateCenterPage = (base.Element as UpdateCenterPage);
-                updateCenterPage.CallToNativeMethod += (object sender, EventArgs arg) =>
+                callToNativeHandler = (object sender, EventArgs arg) =>
                 {
                     // The page must raise ValueChangedEventArgs. The exact comparison means only
                     // 1.0 shows the button.
@@ -201,6 +205,16 @@ namespace Dalvato.Droid
                         removeToolBarIcon();
                     }
                 }; 
+                updateCenterPage.CallToNativeMethod += callToNativeHandler;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            if (updateCenterPage != null)
+            {
+                updateCenterPage.CallToNativeMethod -= callToNativeHandler;
             }
         }
 
@@ -263,9 +277,9 @@ namespace Dalvato.Droid
 
             if (this.Control != null)
             {
-                // Lets pages loaded from file URLs, such as the asset base, read content of any
-                // origin.
-                Control.Settings.AllowUniversalAccessFromFileURLs = true;
+                // Pages loaded from file URLs, such as the asset base, may not read content of
+                // other origins.
+                Control.Settings.AllowUniversalAccessFromFileURLs = false;
             }
 
             // Handlers are attached only when there was no previous element, so a renderer reused
@@ -462,6 +476,7 @@ namespace Dalvato.Droid
         private Android.Views.View backButton;
         private Page.BackableContentPage backableContentPage;
         private AndroidX.AppCompat.Widget.Toolbar toolbar;
+        private bool backButtonRequested = true;
 
         public BackableContentPageRenderer(Android.Content.Context context) : base(context)
         {
@@ -485,13 +500,13 @@ namespace Dalvato.Droid
 
 
         /// <summary>
-        /// Every page property change shows the button again, so a hide from onBackEvent lasts only
-        /// until the next property change.
+        /// A page property change shows the button again only while the last onBackEvent asked for
+        /// it, so a hide from onBackEvent lasts until the page asks for the button again.
         /// </summary>
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            setToolBarIcon();
+            if (backButtonRequested) setToolBarIcon();
         }
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
@@ -501,7 +516,8 @@ namespace Dalvato.Droid
 
         public void onBackEvent(object sender, System.EventArgs e)
         {
-            if ((e as ValueChangedEventArgs).NewValue == 1.0)
+            backButtonRequested = (e as ValueChangedEventArgs).NewValue == 1.0;
+            if (backButtonRequested)
             {
                 setToolBarIcon();
             }

@@ -114,7 +114,7 @@ namespace LocalDataAccess
         /// Creates every table and then loads each into its matching observable collection.
         /// CreateTable leaves an existing table and its rows in place, so opening an existing store
         /// keeps its data. Tables must exist before the Table&lt;T&gt;() reads below, or those
-        /// reads fail on a fresh database.
+        /// reads fail on a fresh database. A failure goes on to the caller.
         /// </summary>
         public DataAccess()
         {
@@ -211,9 +211,9 @@ namespace LocalDataAccess
                 UCLabels = new ObservableCollection<UCLabels>(database.Table<UCLabels>());
                 LastUpdates= new ObservableCollection<LastUpdates>(database.Table<LastUpdates>());
             }
-            catch (Exception e)
+            catch (Exception)
             {
-
+                throw;
             }
         }
 
@@ -1061,16 +1061,15 @@ namespace LocalDataAccess
             }
         }
         /// <summary>
-        /// Matches on a substring of Id, not on a separate column. For example, the part number
-        /// "AB12" builds the filter "_AB12", which removes "7_AB12". It also removes "7_AB123",
-        /// because that id contains "_AB12" too.
+        /// Matches on the end of Id, not on a separate column. For example, the part number "AB12"
+        /// builds the filter "_AB12", which removes "7_AB12" but not "7_AB123".
         /// </summary>
         public void DeleteAllDigitalAcademyPreviewLocalizeInfoForPn(string partnumber)
         {
             string partNumberFilter = "_" + partnumber;
             lock (collisionLock)
             {
-                database.Table<DigitalAcademyPreviewLocalizeInfo>().Delete((digitalAcademyPreview) => digitalAcademyPreview.Id.Contains(partNumberFilter));
+                database.Table<DigitalAcademyPreviewLocalizeInfo>().Delete((digitalAcademyPreview) => digitalAcademyPreview.Id.EndsWith(partNumberFilter));
             }
         }
 
@@ -2238,15 +2237,15 @@ namespace LocalDataAccess
             }
         }
         /// <summary>
-        /// Same substring rule as the non-UC variant. "_" + partnumber is matched anywhere in Id,
-        /// so longer part numbers that start with this one are removed too.
+        /// Same rule as the non-UC variant. "_" + partnumber is matched at the end of Id, so longer
+        /// part numbers that start with this one are kept.
         /// </summary>
         public void DeleteAllUCDigitalAcademyPreviewLocalizeInfoForPn(string partnumber)
         {
             string partNumberFilter = "_" + partnumber;
             lock (collisionLock)
             {
-                database.Table<UCDigitalAcademyPreviewLocalizeInfo>().Delete((ucDigitalAcademyPreview) => ucDigitalAcademyPreview.Id.Contains(partNumberFilter));
+                database.Table<UCDigitalAcademyPreviewLocalizeInfo>().Delete((ucDigitalAcademyPreview) => ucDigitalAcademyPreview.Id.EndsWith(partNumberFilter));
             }
         }
 

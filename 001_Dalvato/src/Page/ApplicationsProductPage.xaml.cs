@@ -178,12 +178,12 @@ namespace Dalvato.Page
         /// </summary>
         private void OnMainSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Assumes a single selection. Setting ItemsSource to null, or clearing the selection,
+            // can raise this event with an empty CurrentSelection, which is no choice.
+            if (e.CurrentSelection.Count == 0) return;
             _titleNames = new List<string>();
             _titleNames.Add(Xamarin.Essentials.Preferences.Get(ApplicationPreferences.PageTitle, string.Empty));
 
-            // Assumes a single selection. Setting ItemsSource to null, or clearing the selection,
-            // can raise this event with an empty CurrentSelection, and indexing [0] would then
-            // throw.
             var id = (e.CurrentSelection[0] as Tree);
             _titleNames.Add(id.Name.Trim());
 
@@ -199,6 +199,7 @@ namespace Dalvato.Page
 
         private void OnL2SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.CurrentSelection.Count == 0) return;
             var id = (e.CurrentSelection[0] as Tree);
             _titleNames.Add(id.Name.Trim());
 
@@ -207,6 +208,7 @@ namespace Dalvato.Page
 
         private void OnL3SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.CurrentSelection.Count == 0) return;
             var id = (e.CurrentSelection[0] as Tree);
             _titleNames.Add(id.Name.Trim());
 
@@ -219,6 +221,7 @@ namespace Dalvato.Page
         /// </summary>
         private void OnL4SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.CurrentSelection.Count == 0) return;
             var id = (e.CurrentSelection[0] as Tree);
             Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, id.Name.Trim());
 

@@ -36,8 +36,10 @@ namespace Dalvato.Page
 
         public CommercialSupportPage()
         {
+            // Null when no language is stored yet; the texts then fall back to English.
+            var language = Application.Current.Properties.ContainsKey("language") ? Application.Current.Properties["language"] as String : null;
 
-            foreach (SupportPageLabels supportPageLabel in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties["language"] as String))
+            foreach (SupportPageLabels supportPageLabel in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(language ?? "en"))
             {
                 supportPageLabels = supportPageLabel;
 
@@ -62,9 +64,9 @@ namespace Dalvato.Page
 
             // Post-scriptum in the stored language, or English when no language is set.
             var languageBottomText = LanguageEnvironment.getPostScrittum("en");
-            if (Application.Current.Properties["language"] != null)
+            if (language != null)
             {
-                languageBottomText = LanguageEnvironment.getPostScrittum(Application.Current.Properties["language"] as String);
+                languageBottomText = LanguageEnvironment.getPostScrittum(language);
             }
 
             bottomText = new Label
@@ -89,11 +91,11 @@ namespace Dalvato.Page
 
             try
             {
-                var languageText = LanguageEnvironment.getPostScrittum("en");
-                if (Application.Current.Properties["language"] != null)
+                var languageText = LanguageEnvironment.getSupport("en");
+                if (language != null)
                 {
                     // Support heading text for the stored language.
-                    languageText = LanguageEnvironment.getSupport(Application.Current.Properties["language"] as String);
+                    languageText = LanguageEnvironment.getSupport(language);
                 }
 
                 this.languageText = new MyLabel
@@ -121,9 +123,8 @@ namespace Dalvato.Page
                     GestureRecognizers = {
                         new TapGestureRecognizer
                         {
-                            // Both tap handlers go through switchClick, which ignores its argument
-                            // and just toggles. Tapping the already active side therefore flips to
-                            // the other body.
+                            // Both tap handlers go through switchClick with their side: 0 is
+                            // technical, 1 commercial.
                             Command = new Command(switchLClick)
                         }
                     }
@@ -163,8 +164,8 @@ namespace Dalvato.Page
                 TextColor = Color.FromHex("#ef6c0e")
             };
 
-            // Starts false so the switchClick(1) call below shows the commercial body and leaves
-            // the flag true.
+            // Starts false; the switchClick(1) call below shows the commercial body and sets the
+            // flag true.
             switchTechnical = false;
 
 
@@ -190,8 +191,7 @@ namespace Dalvato.Page
             Content = layout;
 
             switchTechnical = false;
-            // With the flag false, this highlights the right-hand side, loads BodyComm and sets
-            // switchTechnical to true.
+            // This highlights the right-hand side, loads BodyComm and sets switchTechnical to true.
             switchClick(1);
 
         }
@@ -218,13 +218,13 @@ namespace Dalvato.Page
         }
 
         /// <summary>
-        /// The argument x is unused. The outcome depends only on switchTechnical: false shows
-        /// commercial and true shows technical, and the flag is inverted afterwards.
+        /// Shows the side x names: 0 technical, 1 commercial. switchTechnical is true afterwards
+        /// when commercial is shown.
         /// </summary>
         public void switchClick(int x)
         {
 
-            if (switchTechnical)
+            if (x == 0)
             {
                 leftLabel.TextColor = Color.FromHex("#ffffff");
                 switchLeftLayout.BackgroundColor = Color.FromHex("#ef6c0e");
@@ -237,7 +237,7 @@ namespace Dalvato.Page
                 };
             }
 
-            else if (!switchTechnical)
+            else if (x == 1)
             {
 
                 leftLabel.TextColor = Color.FromHex("#ef6c0e");
@@ -251,7 +251,7 @@ namespace Dalvato.Page
                 };
             }
 
-            switchTechnical = !switchTechnical;
+            switchTechnical = x == 1;
 
         }
 
@@ -259,7 +259,7 @@ namespace Dalvato.Page
         {
             // Labels are re-read on every appearance so that a language change takes effect. As in
             // the constructor, the last matching row wins.
-            foreach (SupportPageLabels supportPageLabel in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties["language"] as String))
+            foreach (SupportPageLabels supportPageLabel in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties.ContainsKey("language") ? Application.Current.Properties["language"] as String : "en"))
             {
                 supportPageLabels = supportPageLabel;
 

@@ -125,9 +125,9 @@ namespace Dalvato.Page
                 });
                 var downloadManager = CrossDownloadManager.Current;
                 var dict = new Dictionary<string, string>();
-                // Keeps the text before the first dot, e.g. "manual.v2.jpg" gives "manual"; Doc_id
-                // must not be null here or Split throws before the later null check is reached.
-                string dwnlFileName = imageFile.Doc_id.Split('.')[0];
+                // Keeps the text before the first dot, e.g. "manual.v2.jpg" gives "manual"; without a
+                // Doc_id the file's name is used.
+                string dwnlFileName = (imageFile.Doc_id ?? imageFile.Name).Split('.')[0];
                 dict.Add("filename", dwnlFileName);
                 // The download manager receives an empty id and a format built from Type with a
                 // leading dot, e.g. Type "jpg" gives ".jpg".
@@ -177,12 +177,15 @@ namespace Dalvato.Page
                                     await DisplayAlert(downloadPageLabels.DownloadText, downloadPageLabels.DownloadFinishedText, downloadPageLabels.OkText);
                                 });
                                 break;
-                            // Clearing the flag on failure lets the user retry by tapping download
-                            // again.
+                            // Clearing the flag on failure or cancel lets the user retry by tapping
+                            // download again.
                             case DownloadFileStatus.FAILED:
                                 Device.BeginInvokeOnMainThread(async () => {
                                     await DisplayAlert(downloadPageLabels.ErrorText, downloadPageLabels.DownloadFailedText, downloadPageLabels.OkText);
                                 });
+                                isRunning = false;
+                                break;
+                            case DownloadFileStatus.CANCELED:
                                 isRunning = false;
                                 break;
                             case DownloadFileStatus.RUNNING:

@@ -20,8 +20,8 @@ public class PDFPage : ContentPage {
     private QRhtml pdfFile;
 
     /// <summary>
-    /// Only this constructor sets pdfFile, so downloading from a page built with the path
-    /// constructor has no file to read.
+    /// Only this constructor sets pdfFile, so a page built with the path constructor has no file
+    /// to download.
     /// </summary>
     public PDFPage (QRhtml file) {
       pdfFile = file;
@@ -105,11 +105,11 @@ public class PDFPage : ContentPage {
     }
 
     /// <summary>
-    /// isRunning blocks a second download until the current one reports FAILED or COMPLETED; it is
-    /// not cleared for any other status.
+    /// isRunning blocks a second download until the current one reports FAILED, CANCELED or
+    /// COMPLETED; it is not cleared for any other status.
     /// </summary>
     public void DownloadPdf () {
-      if (!isRunning) {
+      if (!isRunning && pdfFile != null) {
         isRunning = true;
         // The progress notice is posted to the main thread and the download starts without waiting
         // for it to be dismissed.
@@ -133,6 +133,9 @@ public class PDFPage : ContentPage {
                 break;
               case DownloadFileStatus.FAILED:
                 Device.BeginInvokeOnMainThread (async () => await DisplayAlert (downloadPageLabels.ErrorText, downloadPageLabels.DownloadFailedText, downloadPageLabels.OkText));
+                isRunning = false;
+                break;
+              case DownloadFileStatus.CANCELED:
                 isRunning = false;
                 break;
               case DownloadFileStatus.COMPLETED:

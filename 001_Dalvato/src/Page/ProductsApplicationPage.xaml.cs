@@ -92,7 +92,8 @@ namespace Dalvato.Page
         public ProductsApplicationPage(string pn)
         {
             init(pn);
-            switchRClick();
+            // A given part number stays on the part-number view, where init shows it.
+            if (pn == "") switchRClick();
         }
 
         /// <summary>

@@ -963,9 +963,9 @@ namespace Dalvato.Page
                 ? Color.FromHex("#eeeeee")
                 : Color.Transparent;
 
-            // Remove before add keeps a single divider in the header; the image row is added
-            // without a check, so this method expects hideBadges to have run first.
+            // Remove before add keeps a single image row and divider in the header.
             header.Children.Remove(_boxview);
+            header.Children.Remove(_imagesStack);
             header.Children.Add(_imagesStack);
 
             _boxview = new BoxView
@@ -1179,6 +1179,7 @@ namespace Dalvato.Page
         {
 
             partNumber = pnInApp;
+            _badgesPartNumber = pnInApp;
 
             switchLClick();
 

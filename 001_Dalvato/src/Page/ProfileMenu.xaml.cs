@@ -133,10 +133,10 @@ namespace Dalvato.Page
                 countryPage.Init();
             }
             // Tabs 0 and 2 are replaced with new instances so they are built with the new labels;
-            // the authPage and feedBackPage fields still point to the instances they replaced.
+            // the authPage and feedBackPage fields follow them.
             Grid grid = (Grid)Switcher;
-            grid.Children[0] = new AuthPage();
-            grid.Children[2] = new FeedBackPage();
+            grid.Children[0] = authPage = new AuthPage();
+            grid.Children[2] = feedBackPage = new FeedBackPage();
             Init();
         }
 

@@ -68,11 +68,11 @@ namespace Dalvato.Page
             }
             // Each loop keeps only the last label set returned for the language; with none
             // returned the field stays null and the label lookups below throw.
-            foreach (var l in HomePage.dataAccess.GetMenuLabelFromLanguage(Application.Current.Properties["language"] as string))
+            foreach (var l in HomePage.dataAccess.GetMenuLabelFromLanguage(c.Language))
             {
                 menuLabels = l;
             }
-            foreach (var s in HomePage.dataAccess.GetSignInLabelsFromLanguage(Application.Current.Properties["language"] as string))
+            foreach (var s in HomePage.dataAccess.GetSignInLabelsFromLanguage(c.Language))
             {
                 this.signInPageLabels = s;
             }
@@ -86,7 +86,7 @@ namespace Dalvato.Page
                 rolesString.Add(item.Name);
                 itemsSelected.Add(false);
             }
-            foreach (var p in HomePage.dataAccess.GetPrivacyLabelsFromLanguage(Application.Current.Properties["language"] as string))
+            foreach (var p in HomePage.dataAccess.GetPrivacyLabelsFromLanguage(c.Language))
             {
                 this.privacyPageLabels = p;
             }

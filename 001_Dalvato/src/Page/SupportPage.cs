@@ -41,9 +41,12 @@ namespace Dalvato.Page
 
 		public SupportPage()
 		{
+			// Null when no language is stored yet; the texts then fall back to English.
+			var language = Application.Current.Properties.ContainsKey("language") ? Application.Current.Properties ["language"] as string : null;
+
 			// Only the last returned row is kept; with no rows supportPageLabels stays null and
 			// building the web view throws.
-			foreach (SupportPageLabels label in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties ["language"] as string)) {
+			foreach (SupportPageLabels label in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(language ?? "en")) {
 				this.supportPageLabels = label;
 			}
 
@@ -66,8 +69,8 @@ namespace Dalvato.Page
 			// English is the fallback when no language is stored in the application properties.
 			String ps = Dalvato.env.LanguageEnvironment.getPostScrittum("en");
 
-			if (Application.Current.Properties ["language"] != null) {
-				ps = Dalvato.env.LanguageEnvironment.getPostScrittum(Application.Current.Properties ["language"] as string);
+			if (language != null) {
+				ps = Dalvato.env.LanguageEnvironment.getPostScrittum(language);
 			}
 
 			this.bottomText = new Label {
@@ -90,11 +93,10 @@ namespace Dalvato.Page
 			// below would then fail on them.
 			try {
 
-				// The fallback uses the postscript text, not the support text, when no language is
-				// stored.
-				String s = Dalvato.env.LanguageEnvironment.getPostScrittum("en");
-				if (Application.Current.Properties ["language"] != null) {
-					s = Dalvato.env.LanguageEnvironment.getSupport(Application.Current.Properties ["language"] as string);
+				// The support text in English when no language is stored.
+				String s = Dalvato.env.LanguageEnvironment.getSupport("en");
+				if (language != null) {
+					s = Dalvato.env.LanguageEnvironment.getSupport(language);
 				}
 
 				this.languageText = new MyLabel {
@@ -201,12 +203,11 @@ namespace Dalvato.Page
 		}
 
 		/// <summary>
-		/// The argument is ignored: any tap toggles the page, so tapping the already selected side
-		/// also switches.
+		/// Shows the side x names: 0 technical, 1 commercial.
 		/// </summary>
 		public void switchClick(int x)
 		{
-			if (this.switchTechnical == true)
+			if (x == 0)
 			{
 				leftLabel.TextColor = Color.FromHex("#ffffff");
 				this.switchLeftLayout.BackgroundColor = Color.FromHex("#ef6c0e");
@@ -218,7 +219,7 @@ namespace Dalvato.Page
 					Html = supportPageLabels.BodyTech
 				};
 			}
-			else if (this.switchTechnical == false)
+			else if (x == 1)
 			{
 				leftLabel.TextColor = Color.FromHex("#ef6c0e");
 				this.switchLeftLayout.BackgroundColor = Color.FromHex("#ffffff");
@@ -231,9 +232,8 @@ namespace Dalvato.Page
 				};
 			}
 
-			// Flipping after the branch makes the flag name the page now shown: true means
-			// commercial.
-			this.switchTechnical = !(this.switchTechnical);
+			// The flag names the page now shown: true means commercial.
+			this.switchTechnical = x == 1;
 
 		}
 
@@ -244,7 +244,7 @@ namespace Dalvato.Page
 		protected virtual void OnAppearing()
 		{
 			// effettuiamo la chiamata di recupero per le labels correnti
-			foreach (Dalvato.renrelor.web.SupportPageLabels label in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties ["language"] as string)) {
+			foreach (Dalvato.renrelor.web.SupportPageLabels label in HomePage.dataAccess.GetSupportPageLabelsFromLanguage(Application.Current.Properties.ContainsKey("language") ? Application.Current.Properties ["language"] as string : "en")) {
 				this.supportPageLabels = label;
 			}
 

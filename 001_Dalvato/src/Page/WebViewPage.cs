@@ -140,7 +140,7 @@ namespace Dalvato.Page
 
         /// <summary>
         /// Starts one download at a time; isRunning blocks further taps until the download reports
-        /// FAILED or COMPLETED, or until starting it throws.
+        /// FAILED, CANCELED or COMPLETED, or until starting it throws.
         /// </summary>
         public void downloadPage()
         {
@@ -191,6 +191,10 @@ namespace Dalvato.Page
                                     isRunning = false;
                                     break;
                                 
+                                case DownloadFileStatus.CANCELED:
+                                    isRunning = false;
+                                    break;
+                                
                                 case DownloadFileStatus.COMPLETED:
                                     isRunning = false;
                                     FileDownloaded fileDownloaded = new FileDownloaded();
@@ -237,6 +241,7 @@ namespace Dalvato.Page
                 }
                 catch (Exception)
                 {
+                    isRunning = false;
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         await DisplayAlert(downloadPageLabels.ErrorText, downloadPageLabels.DownloadFailedText, downloadPageLabels.OkText);

@@ -123,12 +123,12 @@ namespace Dalvato.View {
 
         public void onResult(bool success, string message) {
             if (!success) {
-                // DisplayAlert is called on this popup page, which has already been popped by now.
-                DisplayAlert("Error", message, "Ok");
+                // This popup has already been popped, so the alert goes through the main page.
+                Application.Current.MainPage.DisplayAlert("Error", message, "Ok");
                 return;
             }
 
-            DisplayAlert("Complete", message, "Ok");
+            Application.Current.MainPage.DisplayAlert("Complete", message, "Ok");
             Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new AuthPage() });
 
         }

@@ -123,7 +123,9 @@ namespace Dalvato.View
             try
             {
                 // Cast first, so a binding context of any other type throws and the catch below
-                // leaves the tile without a title or badges.
+                // leaves the tile without a title or badges. No localization is kept from an
+                // earlier preview, so a tap then opens nothing.
+                currentDigitalAcademyPreviewLocalizeInfo = null;
                 digitalAcademyPreview = (DigitalAcademyPreview)BindingContext;
 
                 digitalAcademyPreviewLocalizeInfos = HomePage.dataAccess.GetDigitalAcademyPreviewLocalizeInfoFromPreviewId(digitalAcademyPreview.Id);

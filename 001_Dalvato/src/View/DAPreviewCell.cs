@@ -118,7 +118,9 @@ namespace Dalvato.View
 			{
 				// The whole body sits in a try with an empty catch. A wrong BindingContext type, a
 				// missing "language" property or a course with neither the device language nor EN
-				// therefore leaves the card with its previous content instead of throwing.
+				// therefore leaves the card's previous text instead of throwing, but no localization,
+				// so a tap opens nothing.
+				currentDigitalAcademyPreviewLocalizeInfo = null;
 				digitalAcademyPreview = (renrelor.web.DigitalAcademyPreview) BindingContext;
 				digitalAcademyPreviewLocalizeInfos =
 					Dalvato.Page.HomePage.dataAccess.GetDigitalAcademyPreviewLocalizeInfoFromPreviewId(

@@ -25,6 +25,17 @@ namespace Dalvato.View
 		
 		public DASliderCell()
 		{
+			// The last matching row of each is kept, for the language sheet of open.
+			foreach (DownloadPageLabels pageLabels in Page.HomePage.dataAccess.GetDownloadPageLabelsFromLanguage(Application.Current.Properties["language"] as string))
+			{
+				downloadPageLabels = pageLabels;
+			}
+
+			foreach (MenuLabels labels in Page.HomePage.dataAccess.GetMenuLabelFromLanguage(Application.Current.Properties["language"] as string))
+			{
+				menuLabels = labels;
+			}
+
 			span = 1;
 			var background = new StackLayout();
 

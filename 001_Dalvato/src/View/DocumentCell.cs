@@ -283,14 +283,16 @@ namespace Dalvato.View
                 fileName = document.Title;
                 // The picker items are added in the order this sequence yields them. The
                 // SelectedIndexChanged handler relies on that order to turn an index back into a
-                // File.
+                // File. A recycled row drops the previous document's languages and file first.
+                fileLangPicker.Items.Clear();
+                currentFile = null;
                 files = HomePage.dataAccess.GetFilesFromDoc(id);
                 int i = 0;
                 foreach (File file in files)
                 {
                     // The first file is the default selection, so size and date show before the
-                    // user picks a language. With no files, currentFile stays as it was and the
-                    // labels are not touched.
+                    // user picks a language. With no files, currentFile stays null and the labels
+                    // are not touched.
                     if (i == 0)
                     {
                         currentFile = file;

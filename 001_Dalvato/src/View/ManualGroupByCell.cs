@@ -251,23 +251,23 @@ namespace Dalvato.View
             try
             {
 
-                // A direct cast throws on any other type. A null context passes the cast, but
-                // reading Title on the next line then throws.
+                // A reused cell drops the previous manual's languages and chosen index first, with
+                // no group set, so the picker's -1 while it is empty reaches no ManualHtmls.
+                currentFile = null;
+                fileLangPicker.Items.Clear();
+                selectedIndexFile = 0;
+
+                // A direct cast throws on any other type. A null context passes the cast.
                 currentFile = (ManualHtmlGroupByTitle)BindingContext;
 
-                fileName = currentFile.Title;
+                fileName = currentFile?.Title;
 
                 if (currentFile != null)
                 {
-                    // Items are appended and never cleared first. On a reused cell the picker
-                    // keeps the previous manual's languages, and its indices stop matching
-                    // ManualHtmls.
                     foreach (ManualHtml man in currentFile.ManualHtmls)
                     {
                         fileLangPicker.Items.Add(man.Lang);
                     }
-                    // selectedIndexFile carries over from the last binding. On a reused cell it
-                    // can point past the end of a shorter list and throw here.
                     var manHtml = currentFile.ManualHtmls[selectedIndexFile];
                     // Selecting by language text picks the first item with that text. With
                     // duplicate languages, the index used later can differ from the entry shown

@@ -360,6 +360,10 @@ namespace Dalvato.View
                 // once per picker change.
                 releases = HomePage.dataAccess.GetAllSoftwareReleases(currentPartNumber);
 
+                // A recycled cell drops the earlier software's entries and release first.
+                releaseVersionPicker.Items.Clear();
+                currentRelease = null;
+
                 // Only the first release is remembered as current; every release adds its Release
                 // text to the picker.
                 int i = 0;
@@ -368,8 +372,6 @@ namespace Dalvato.View
                     if (i == 0)
                         currentRelease = release;
                     i++;
-                    // Items are appended without clearing, so a recycled cell keeps the earlier
-                    // software's entries.
                     releaseVersionPicker.Items.Add(release.Release);
                 }
 

@@ -184,6 +184,9 @@ namespace Dalvato.View
         {
             try
             {
+                // No localization is kept from an earlier item, so a tap after a failed binding
+                // opens nothing.
+                currentDigitalAcademyPreviewLocalizeInfo = null;
                 digitalAcademyPreview = (UCDigitalAcademyPreview)BindingContext;
 
                 digitalAcademyPreviewLocalizeInfos = Page.HomePage.dataAccess.GetUCDigitalAcademyPreviewLocalizeInfoFromPreviewId(digitalAcademyPreview.Id);

@@ -356,22 +356,22 @@ namespace Dalvato.View
                 _imagesStack.IsVisible = document.BadgeUrl != null;
 
                 // Files are read again on each binding, so a reused row reflects the current
-                // document.
+                // document; the previous document's languages and file are dropped first.
+                fileLangPicker.Items.Clear();
+                currentFile = null;
                 files = HomePage.dataAccess.GetUCFilesFromDoc(docId);
                 var count = 0;
                 //Fill the language picker
                 foreach (var c in files)
                 {
                     // The first file is the default selection. If files is empty, currentFile
-                    // keeps whatever was there before.
+                    // stays null.
                     if (count == 0)
                     {
                         currentFile = c;
                     }
 
                     count++;
-                    // Items are only added here and never cleared, so a row rebound to another
-                    // document appends to its old entries.
                     fileLangPicker.Items.Add(c.Languages);
                 }
                 if (currentFile != null)

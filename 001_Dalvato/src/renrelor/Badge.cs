@@ -7,7 +7,7 @@ namespace Dalvato.renrelor
     /// This is a SQLite-net row in the Badges table, and Id is filled in by the database on insert.
     /// </summary>
     [Table("Badges")]
-    public class Badge
+    public class Badge : INotifyPropertyChanged
     {
         private int id;
         private string image;
@@ -24,7 +24,7 @@ namespace Dalvato.renrelor
             set
             {
                 id = value;
-                OnPropertyChanged("id");
+                OnPropertyChanged("Id");
             }
         }
 
@@ -42,7 +42,7 @@ namespace Dalvato.renrelor
             set
             {
                 image = value;
-                OnPropertyChanged("image");
+                OnPropertyChanged("Image");
             }
         }
 
@@ -56,7 +56,7 @@ namespace Dalvato.renrelor
             set
             {
                 link = value;
-                OnPropertyChanged("link");
+                OnPropertyChanged("Link");
             }
         }
 
@@ -70,7 +70,7 @@ namespace Dalvato.renrelor
             set
             {
                 partNumber = value;
-                OnPropertyChanged("partNumber");
+                OnPropertyChanged("PartNumber");
             }
         }
 

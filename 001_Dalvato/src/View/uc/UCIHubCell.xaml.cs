@@ -28,16 +28,16 @@ namespace Dalvato.View.uc
                 hub = (renrelor.web.IHub)BindingContext;
                 hubLocalizeInfos = Page.HomePage.dataAccess.GetIHubLocalizeInfoFromPreviewId(hub.Id);
                 IEnumerable<renrelor.web.IHubLocalizeInfo> currentIHubPreviewLocaleCollection = hubLocalizeInfos
-                        .Where(hubLocalize => hubLocalize.Lang == (Xamarin.Forms.Application.Current.Properties["language"] as string).ToUpper());
-                // When no entry matches the upper-cased chosen language, fall back to the "en"
-                // entry. If that is missing too, First() throws and Desc is left unchanged.
+                        .Where(hubLocalize => hubLocalize.Lang.ToUpper() == (Xamarin.Forms.Application.Current.Properties["language"] as string).ToUpper());
+                // Languages match in any casing. When no entry matches the chosen language, fall
+                // back to the "en" entry. If that is missing too, First() throws and Desc is left unchanged.
                 if (currentIHubPreviewLocaleCollection.Count() > 0)
                 {
                     currentIHubPreviewLocalizeInfo = currentIHubPreviewLocaleCollection.First();
                 }
                 else
                 {
-                    currentIHubPreviewLocalizeInfo = hubLocalizeInfos.Where(hubLocalize => hubLocalize.Lang == "en").First();
+                    currentIHubPreviewLocalizeInfo = hubLocalizeInfos.Where(hubLocalize => hubLocalize.Lang.ToUpper() == "EN").First();
                 }
                 hub.Desc = currentIHubPreviewLocalizeInfo.Desc;
             }

@@ -19,7 +19,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 id = value;
-                OnPropertyChanged("id");
+                OnPropertyChanged("Id");
             }
         }
         private string label;
@@ -31,7 +31,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 label = value;
-                OnPropertyChanged("label");
+                OnPropertyChanged("Label");
             }
         }
 
@@ -44,7 +44,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 body = value;
-                OnPropertyChanged("body");
+                OnPropertyChanged("Body");
             }
         }
 
@@ -60,7 +60,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 couText = value;
-                OnPropertyChanged("couText");
+                OnPropertyChanged("CouText");
             }
         }
 
@@ -72,7 +72,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 language = value;
-                OnPropertyChanged("language");
+                OnPropertyChanged("Language");
             }
         }
 

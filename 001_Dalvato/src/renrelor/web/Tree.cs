@@ -18,7 +18,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 id = value;
-                OnPropertyChanged("id");
+                OnPropertyChanged("Id");
             }
         }
         private string slug;
@@ -29,7 +29,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 slug = value;
-                OnPropertyChanged("slug");
+                OnPropertyChanged("Slug");
             }
         }
 
@@ -41,7 +41,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 name = value;
-                OnPropertyChanged("name");
+                OnPropertyChanged("Name");
             }
         }
 
@@ -52,7 +52,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 image = value;
-                OnPropertyChanged("image");
+                OnPropertyChanged("Image");
             }
         }
 
@@ -69,7 +69,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 selected = value;
-                OnPropertyChanged("selected");
+                OnPropertyChanged("Selected");
             }
         }
 
@@ -81,7 +81,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 jumpL3 = value;
-                OnPropertyChanged("jumpL3");
+                OnPropertyChanged("JumpL3");
             }
         }
 
@@ -93,7 +93,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 level = value;
-                OnPropertyChanged("level");
+                OnPropertyChanged("Level");
             }
         }
 

@@ -19,7 +19,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 documentID = value;
-                OnPropertyChanged("documentID");
+                OnPropertyChanged("DocumentID");
             }
         }
 
@@ -31,7 +31,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 title = value;
-                OnPropertyChanged("title");
+                OnPropertyChanged("Title");
             }
         }
 
@@ -43,7 +43,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 categories = value;
-                OnPropertyChanged("categories");
+                OnPropertyChanged("Categories");
             }
         }
 
@@ -57,7 +57,7 @@ namespace Dalvato.renrelor.web
             set
             {
                 badgeUrl = value;
-                OnPropertyChanged("badgeUrl");
+                OnPropertyChanged("BadgeUrl");
             }
         }
 
