@@ -12,8 +12,14 @@ namespace Dalvato.Page
 	{
 		public event EventHandler CallToNativeMethod;
 
+		/// <summary>
+		/// True from OnAppearing to OnDisappearing.
+		/// </summary>
+		bool appeared;
+
 		protected override void OnAppearing()
 		{
+			appeared = true;
 			NavigationPage.SetHasBackButton(this, false);
 			base.OnAppearing();
 			AddBackButton();
@@ -21,6 +27,7 @@ namespace Dalvato.Page
 
 		protected override void OnDisappearing()
 		{
+			appeared = false;
 			base.OnDisappearing();
 			RaiseCallToNativeMethod(false);
 		}
@@ -41,8 +48,9 @@ namespace Dalvato.Page
 		{
 			// The delay lets the page finish appearing before the native side is signalled.
 			// Sending false and then true makes the native layer see an off-to-on change even if
-			// it was already on.
+			// it was already on. A page that has disappeared meanwhile sends nothing.
 			await Task.Delay(500);
+			if (!appeared) return;
 			RaiseCallToNativeMethod(false);
 			RaiseCallToNativeMethod(true);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Dalvato.renrelor.web;
 using Dalvato.request;
 using Dalvato.View;
@@ -43,8 +44,8 @@ namespace Dalvato.Page
             
             DataAccess dataAccess = HomePage.dataAccess;
             // With no saved country, the code falls back to the region part of the UI culture
-            // name, e.g. "fr-BE" gives "BE". A neutral culture such as "fr" has no region, so no
-            // country is stored and currentCountry stays null.
+            // name, e.g. "fr-BE" gives "BE" and "zh-Hans-CN" gives "CN". A neutral culture such as
+            // "fr" has no region, so no country is stored and currentCountry stays null.
             if (!Application.Current.Properties.ContainsKey(Constants.ApplicationPreferences.country))
             {
                 CultureInfo culture = CultureInfo.CurrentUICulture;
@@ -52,7 +53,7 @@ namespace Dalvato.Page
                 string country = null;
                 if(languageCountry != null && languageCountry.Length > 1)
                 {
-                    country = languageCountry[1];
+                    country = languageCountry.Skip(1).FirstOrDefault(part => part.Length == 2);
                 }
 
                 if (country != null)
@@ -240,14 +241,17 @@ namespace Dalvato.Page
                     currentLanguage = l;
                 }
 
+                // The saved choice becomes the one the pickers are compared with.
                 if (currentCountry != null)
                 {
                     Application.Current.Properties[Constants.ApplicationPreferences.country] = currentCountry.Code;
+                    this.currentCountry = currentCountry.Name;
                 }
 
                 if (currentLanguage != null)
                 {
                     Application.Current.Properties[Constants.ApplicationPreferences.language] = currentLanguage.Code;
+                    currentLang = currentLanguage.Name;
                 }
 
                 // currentLanguage.Code is read without a null check here and below, so a language

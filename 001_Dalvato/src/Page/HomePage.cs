@@ -59,14 +59,15 @@ namespace Dalvato.Page
 
             if (!Application.Current.Properties.ContainsKey("country"))
             {
-                // A culture name such as "en-GB" splits into "en" and "GB". A neutral name such as
-                // "en" gives one part, so the country is left as the default "GB" and nothing is
-                // stored, and detection runs again next start.
+                // A culture name such as "en-GB" splits into "en" and "GB"; the region is the
+                // two-letter part, so a script part such as "Hans" in "zh-Hans-CN" is passed over.
+                // A neutral name such as "en" gives one part, so the country is left as the
+                // default "GB" and nothing is stored, and detection runs again next start.
                 string[] parts = CultureInfo.CurrentUICulture.Name.Split('-');
                 string extracted = null;
                 if (parts != null && parts.Length > 1)
                 {
-                    extracted = parts[1];
+                    extracted = parts.Skip(1).FirstOrDefault(part => part.Length == 2);
                 }                
                 if (null != extracted)
                 {

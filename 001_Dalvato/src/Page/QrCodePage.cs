@@ -150,6 +150,9 @@ namespace Dalvato.Page
             // turns it back on.
             Device.BeginInvokeOnMainThread(async () =>
             {
+                // A result queued while an earlier one is handled finds analysis off and is
+                // dropped, so one code starts one request.
+                if (!zxing.IsAnalyzing) return;
 
                 // Stop analysis until we navigate away so we don't keep reading barcodes
                 zxing.IsAnalyzing = false;

@@ -177,6 +177,8 @@ namespace Dalvato.Page
             if (updateCenterPage != null)
             {
                 updateCenterPage.Init();
+                // The native call follows the tab, as in OnAppearing.
+                updateCenterPage.RaiseCallToNativeMethod(selectedViewModelIndex == 3);
             }
 
             if (archivePage != null)

@@ -93,9 +93,8 @@ namespace Dalvato.Page
                 token = Application.Current.Properties["token"] as string;
             }
 
-            // Unlike country, language and token, "email" is read without a key check, so this
-            // line throws if the key is missing.
-            await request.Request.GetUCPreferences(country,Application.Current.Properties["email"] as string,token,OnUcPrefs, true);
+            // Like country, language and token, "email" is read only when its key is stored.
+            await request.Request.GetUCPreferences(country,Application.Current.Properties.ContainsKey("email") ? Application.Current.Properties["email"] as string : null,token,OnUcPrefs, true);
         }
 
         /// <summary>
