@@ -57,5 +57,18 @@ namespace Dalvato.Tests
                 Assert.Empty(HomePage.dataAccess.GetTreeFromLevel(2));
             }
         }
+
+        [Fact]
+        public async Task RefreshingAPartNumbersAcademyKeepsTheRowsOfALongerPartNumber()
+        {
+            using (var stand = new Stand())
+            {
+                stand.FirstStart();
+                HomePage.dataAccess.SaveDigitalAcademyPreviewLocalizeInfo(new DigitalAcademyPreviewLocalizeInfo { Id = "9_PN10011", Fk_container_id = "9", Lang = "EN", Title = "Other", Slug = "other", Active = "1" });
+                await Request.GetDigitalAcademyListForPn(new Country { Code = "GB", Language = "en" }, "PN1001", false);
+                Assert.Contains(HomePage.dataAccess.GetDigitalAcademyPreviewLocalizeInfo(), info => info.Id == "9_PN10011");
+                Assert.Contains(HomePage.dataAccess.GetDigitalAcademyPreviewLocalizeInfo(), info => info.Id.EndsWith("_PN1001"));
+            }
+        }
     }
 }

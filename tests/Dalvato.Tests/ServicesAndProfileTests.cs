@@ -207,6 +207,16 @@ namespace Dalvato.Tests
                 stand.WaitFor("Primi passi con il C25");
                 screen.Tap("Assistenza");
                 stand.WaitFor("Assistenza tecnica per Italia");
+
+                // The sign-in tab built anew for Italian is the one whose login relabels the tab.
+                screen.Tap("Profilo");
+                screen.Tap("Accedi");
+                stand.WaitFor("[Accedi]");
+                screen.Type("E-mail", "jane@example.com");
+                screen.Type("Password", "secret1");
+                screen.Tap("[Accedi]");
+                stand.WaitFor("Jane Doe");
+                stand.WaitFor("(ico_prf_on.png)" + System.Environment.NewLine + "  Profilo");
             }
         }
 
