@@ -500,8 +500,8 @@ namespace Dalvato.Droid
 
 
         /// <summary>
-        /// A page property change shows the button again only while the last onBackEvent asked for
-        /// it, so a hide from onBackEvent lasts until the page asks for the button again.
+        /// A page property change shows the button again unless the last onBackEvent hid it, so a
+        /// hide lasts until the page asks for the button again.
         /// </summary>
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {

@@ -25,7 +25,7 @@ namespace Dalvato.Page
         Label rigthLabel;
         SupportPageLabels supportPageLabels;
         /// <summary>
-        /// True means the commercial body is currently shown. Each switchClick flips it.
+        /// True means the commercial body is currently shown. Each switchClick sets it.
         /// </summary>
         bool switchTechnical;
         SupportWebView webView;

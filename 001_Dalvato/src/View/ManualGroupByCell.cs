@@ -171,7 +171,7 @@ namespace Dalvato.View
                 CancelButtonText = ProductsPage.productPageLabels.CancelText
             };
             // Keeps the size and date labels in step with the chosen language. SelectedIndex is -1
-            // when the items are cleared, and the indexer then throws.
+            // when the items are cleared, so they are cleared while no group is set.
             fileLangPicker.SelectedIndexChanged += ((sender, args) =>
             {
                 selectedIndexFile = fileLangPicker.SelectedIndex;
