@@ -30,7 +30,8 @@ namespace Dalvato.View.uc
                 IEnumerable<renrelor.web.IHubLocalizeInfo> currentIHubPreviewLocaleCollection = hubLocalizeInfos
                         .Where(hubLocalize => hubLocalize.Lang.ToUpper() == (Xamarin.Forms.Application.Current.Properties["language"] as string).ToUpper());
                 // Languages match in any casing. When no entry matches the chosen language, fall
-                // back to the "en" entry. If that is missing too, First() throws and Desc is left unchanged.
+                // back to the "en" entry. If that is missing too, First() throws and Desc is left
+                // unchanged.
                 if (currentIHubPreviewLocaleCollection.Count() > 0)
                 {
                     currentIHubPreviewLocalizeInfo = currentIHubPreviewLocaleCollection.First();
