@@ -45,7 +45,6 @@ namespace Dalvato.Droid
 				// The bar is found by walking the native view tree, so this has to run after
 				// base.OnElementChanged has built it. The code below expects a bar to be found.
 				bottomNavigationView = GetBottomNavigationView();
-				var bottomViewLayoutParameters = bottomNavigationView.LayoutParameters;
 				// These listeners replace the ones the base renderer set. Selection is passed back
 				// to the base through OnNavigationItemSelected.
 				bottomNavigationView.SetOnItemReselectedListener(this);
@@ -81,7 +80,7 @@ namespace Dalvato.Droid
 				if (w > 1024) iconDimen = 95;
 				if (w > 1440) iconDimen = 95;
 				item.SetIconSize(iconDimen);
-				var mainContent = (item.GetChildAt(1) as BaselineLayout);
+				var mainContent = item.GetChildAt(1) as BaselineLayout;
 
 				// The bar shows one label for unselected items and the other for the selected
 				// item. Both get the same style so a label keeps its shape when its tab is
@@ -305,12 +304,11 @@ namespace Dalvato.Droid
     }
 
     /// <summary>
-    /// Shows the filter button on the shared toolbar while DigitalAcademyPage reports 1.0. The
-    /// field holding it is named backButton.
+    /// Shows the filter button on the shared toolbar while DigitalAcademyPage reports 1.0.
     /// </summary>
     public class DAPageRenderer : Xamarin.Forms.Platform.Android.VisualElementRenderer<Xamarin.Forms.ContentPage>, Android.Views.View.IOnClickListener
     {
-        private Android.Views.View backButton;
+        private Android.Views.View filterButton;
         private Page.DigitalAcademyPage digitalAcademyPage;
         private AndroidX.AppCompat.Widget.Toolbar toolbar;
 
@@ -326,7 +324,7 @@ namespace Dalvato.Droid
             {
                 digitalAcademyPage = (base.Element as Page.DigitalAcademyPage);
                 digitalAcademyPage.CallToNativeMethod +=
-                    new EventHandler(onBackEvent);
+                    new EventHandler(onFilterEvent);
             }
         }
 
@@ -344,7 +342,7 @@ namespace Dalvato.Droid
         {
             base.Dispose(disposing);
             digitalAcademyPage.CallToNativeMethod -=
-                   new EventHandler(onBackEvent);
+                   new EventHandler(onFilterEvent);
         }
 
         public void OnClick(Android.Views.View? v)
@@ -359,29 +357,29 @@ namespace Dalvato.Droid
         {
             if (this.toolbar != null)
             {
-                backButton = this.toolbar.FindViewById(Dalvato.Droid.Resource.Id.filterButton);
+                filterButton = this.toolbar.FindViewById(Dalvato.Droid.Resource.Id.filterButton);
                 // The listener is bound only when the button becomes visible, so a repeated 1.0
                 // does not rebind it.
-                if(backButton.Visibility != ViewStates.Visible)
+                if(filterButton.Visibility != ViewStates.Visible)
                 {
-                    backButton.Visibility = ViewStates.Visible;
-                    backButton.SetOnClickListener(this);
+                    filterButton.Visibility = ViewStates.Visible;
+                    filterButton.SetOnClickListener(this);
                 }      
             }
         }
 
         private void removeToolBarIcon()
         {
-            if (this.backButton != null)
+            if (this.filterButton != null)
             {
                 // The listener is cleared too, so the hidden button keeps no reference to this
                 // renderer.
-                backButton.SetOnClickListener(null);
-                backButton.Visibility = ViewStates.Gone;
+                filterButton.SetOnClickListener(null);
+                filterButton.Visibility = ViewStates.Gone;
             }
         }
 
-        public void onBackEvent(object sender, EventArgs e)
+        public void onFilterEvent(object sender, EventArgs e)
         {
             if ((e as ValueChangedEventArgs).NewValue == 1.0)
             {

@@ -17,7 +17,7 @@ namespace Dalvato.Droid.render
             if (inputMethodManager != null && context is Android.App.Activity)
             {
                 var activity = context as Android.App.Activity;
-                var token = (context as Android.App.Activity).CurrentFocus?.WindowToken;
+                var token = activity.CurrentFocus?.WindowToken;
 
                 inputMethodManager.HideSoftInputFromWindow(token, HideSoftInputFlags.None);
                 activity.Window.DecorView.ClearFocus();
