@@ -1069,7 +1069,7 @@ namespace LocalDataAccess
             string partNumberFilter = "_" + partnumber;
             lock (collisionLock)
             {
-                database.Table<DigitalAcademyPreviewLocalizeInfo>().Delete((digitalAcademyPreview) => digitalAcademyPreview.Id.EndsWith(partNumberFilter));
+                database.Table<DigitalAcademyPreviewLocalizeInfo>().Delete((localizeInfo) => localizeInfo.Id.EndsWith(partNumberFilter));
             }
         }
 
@@ -1192,9 +1192,9 @@ namespace LocalDataAccess
         /// </summary>
         public bool DeleteMenuLabelsFromLanguage(string lang)
         {
-            foreach (MenuLabels so in GetMenuLabelFromLanguage(lang))
+            foreach (MenuLabels labels in GetMenuLabelFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<MenuLabels>(id);
@@ -1234,9 +1234,9 @@ namespace LocalDataAccess
         }
         public bool DeleteProductPageLabelsFromLanguage(string lang)
         {
-            foreach (ProductPageLabels document in GetProductPageLabelsFromLanguage(lang))
+            foreach (ProductPageLabels labels in GetProductPageLabelsFromLanguage(lang))
             {
-                var id = document.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<ProductPageLabels>(id);
@@ -1276,9 +1276,9 @@ namespace LocalDataAccess
         }
         public bool DeleteCountryPageLabelsFromLanguage(string lang)
         {
-            foreach (CountryPageLabels document in GetCountryPageLabelsFromLanguage(lang))
+            foreach (CountryPageLabels labels in GetCountryPageLabelsFromLanguage(lang))
             {
-                var id = document.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<CountryPageLabels>(id);
@@ -1318,9 +1318,9 @@ namespace LocalDataAccess
         }
         public bool DeleteSupportPageLabelsFromLanguage(string lang)
         {
-            foreach (SupportPageLabels document in GetSupportPageLabelsFromLanguage(lang))
+            foreach (SupportPageLabels labels in GetSupportPageLabelsFromLanguage(lang))
             {
-                var id = document.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<SupportPageLabels>(id);
@@ -1360,9 +1360,9 @@ namespace LocalDataAccess
         }
         public bool DeleteDownloadPageLabelsFromLanguage(string lang)
         {
-            foreach (DownloadPageLabels document in GetDownloadPageLabelsFromLanguage(lang))
+            foreach (DownloadPageLabels labels in GetDownloadPageLabelsFromLanguage(lang))
             {
-                var id = document.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<DownloadPageLabels>(id);
@@ -1402,9 +1402,9 @@ namespace LocalDataAccess
         }
         public bool DeleteLoginLabelsFromLanguage(string lang)
         {
-            foreach (LoginLabels so in GetLoginLabelsFromLanguage(lang))
+            foreach (LoginLabels labels in GetLoginLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<LoginLabels>(id);
@@ -1444,9 +1444,9 @@ namespace LocalDataAccess
         }
         public bool DeleteRecPassLabelsFromLanguage(string lang)
         {
-            foreach (RecPassLabels so in GetRecPassLabelsFromLanguage(lang))
+            foreach (RecPassLabels labels in GetRecPassLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<RecPassLabels>(id);
@@ -1486,9 +1486,9 @@ namespace LocalDataAccess
         }
         public bool DeleteSignInLabelsFromLanguage(string lang)
         {
-            foreach (SignInLabels so in GetSignInLabelsFromLanguage(lang))
+            foreach (SignInLabels labels in GetSignInLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<SignInLabels>(id);
@@ -1528,9 +1528,9 @@ namespace LocalDataAccess
         }
         public bool DeleteProfileLabelsFromLanguage(string lang)
         {
-            foreach (ProfileLabels so in GetProfileLabelsFromLanguage(lang))
+            foreach (ProfileLabels labels in GetProfileLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<ProfileLabels>(id);
@@ -1570,9 +1570,9 @@ namespace LocalDataAccess
         }
         public bool DeletePrivacyLabelsFromLanguage(string lang)
         {
-            foreach (PrivacyLabels so in GetPrivacyLabelsFromLanguage(lang))
+            foreach (PrivacyLabels labels in GetPrivacyLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<PrivacyLabels>(id);
@@ -1612,9 +1612,9 @@ namespace LocalDataAccess
         }
         public bool DeleteFeedbackLabelsFromLanguage(string lang)
         {
-            foreach (FeedbackLabels so in GetFeedbackLabelsFromLanguage(lang))
+            foreach (FeedbackLabels labels in GetFeedbackLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<FeedbackLabels>(id);
@@ -1654,9 +1654,9 @@ namespace LocalDataAccess
         }
         public bool DeleteTourLabelsFromLanguage(string lang)
         {
-            foreach (TourLabels so in GetTourLabelsFromLanguage(lang))
+            foreach (TourLabels labels in GetTourLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<TourLabels>(id);
@@ -1696,9 +1696,9 @@ namespace LocalDataAccess
         }
         public bool DeleteUCLabelsFromLanguage(string lang)
         {
-            foreach (UCLabels so in GetUCLabelsFromLanguage(lang))
+            foreach (UCLabels labels in GetUCLabelsFromLanguage(lang))
             {
-                var id = so.Id;
+                var id = labels.Id;
                 lock (collisionLock)
                 {
                     database.Delete<UCLabels>(id);
@@ -1779,9 +1779,9 @@ namespace LocalDataAccess
         /// </summary>
         public bool DeleteSchemeVersionsFromSchemeRef(string scheme_ref)
         {
-            foreach (SchemeVersion file in GetSchemeVersionsFromSchemeRef(scheme_ref))
+            foreach (SchemeVersion version in GetSchemeVersionsFromSchemeRef(scheme_ref))
             {
-                var id = file.Orig_name;
+                var id = version.Orig_name;
                 lock (collisionLock)
                 {
                     database.Delete<SchemeVersion>(id);
@@ -1830,9 +1830,9 @@ namespace LocalDataAccess
         /// </summary>
         public bool DeleteAllCarouselElements(string lang)
         {
-            foreach (CarouselElement file in GetCarouselElementsFromLanguage(lang))
+            foreach (CarouselElement element in GetCarouselElementsFromLanguage(lang))
             {
-                var id = file.Id;
+                var id = element.Id;
                 lock (collisionLock)
                 {
                     database.Delete<CarouselElement>(id);
@@ -1846,9 +1846,9 @@ namespace LocalDataAccess
         /// </summary>
         public bool DeleteAllTourElements(string lang)
         {
-            foreach (CarouselElement file in GetTourElementsFromLanguage(lang))
+            foreach (CarouselElement element in GetTourElementsFromLanguage(lang))
             {
-                var id = file.Id;
+                var id = element.Id;
                 lock (collisionLock)
                 {
                     database.Delete<CarouselElement>(id);
@@ -2082,10 +2082,7 @@ namespace LocalDataAccess
             }
         }
 
-        /// <summary>
-        /// Despite the parameter being called a preview id, it is compared with HubId.
-        /// </summary>
-        public IEnumerable<IHubLocalizeInfo> GetIHubLocalizeInfoFromPreviewId(int hubId)
+        public IEnumerable<IHubLocalizeInfo> GetIHubLocalizeInfoFromHubId(int hubId)
         {
             lock (collisionLock)
             {
@@ -2245,7 +2242,7 @@ namespace LocalDataAccess
             string partNumberFilter = "_" + partnumber;
             lock (collisionLock)
             {
-                database.Table<UCDigitalAcademyPreviewLocalizeInfo>().Delete((ucDigitalAcademyPreview) => ucDigitalAcademyPreview.Id.EndsWith(partNumberFilter));
+                database.Table<UCDigitalAcademyPreviewLocalizeInfo>().Delete((localizeInfo) => localizeInfo.Id.EndsWith(partNumberFilter));
             }
         }
 

@@ -63,10 +63,10 @@ namespace Dalvato.Page
             };
 
             // Post-scriptum in the stored language, or English when no language is set.
-            var languageBottomText = LanguageEnvironment.getPostScrittum("en");
+            var languageBottomText = LanguageEnvironment.getPostScriptum("en");
             if (language != null)
             {
-                languageBottomText = LanguageEnvironment.getPostScrittum(language);
+                languageBottomText = LanguageEnvironment.getPostScriptum(language);
             }
 
             bottomText = new Label

@@ -67,10 +67,10 @@ namespace Dalvato.Page
 			});
 
 			// English is the fallback when no language is stored in the application properties.
-			String ps = Dalvato.env.LanguageEnvironment.getPostScrittum("en");
+			String ps = Dalvato.env.LanguageEnvironment.getPostScriptum("en");
 
 			if (language != null) {
-				ps = Dalvato.env.LanguageEnvironment.getPostScrittum(language);
+				ps = Dalvato.env.LanguageEnvironment.getPostScriptum(language);
 			}
 
 			this.bottomText = new Label {
@@ -94,13 +94,13 @@ namespace Dalvato.Page
 			try {
 
 				// The support text in English when no language is stored.
-				String s = Dalvato.env.LanguageEnvironment.getSupport("en");
+				String supportText = Dalvato.env.LanguageEnvironment.getSupport("en");
 				if (language != null) {
-					s = Dalvato.env.LanguageEnvironment.getSupport(language);
+					supportText = Dalvato.env.LanguageEnvironment.getSupport(language);
 				}
 
 				this.languageText = new MyLabel {
-					Text = s,
+					Text = supportText,
 					FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
 					HorizontalOptions = LayoutOptions.CenterAndExpand,
 					Margin = new Thickness(16, 16, 16, 0)

@@ -6,7 +6,7 @@ namespace Dalvato.Preferences {
     public class Pref {
         public const string LANGUAGE = "language";
         public const string COUNTRY = "country";
-        public const string FISRT_LAUNCH = "firstLaunch";
+        public const string FIRST_LAUNCH = "firstLaunch";
         public const string CURRENT_DB_VERSION = "currentDbVersion";
         public const string USER_ID = "user_id";
         public const string USER_NAME = "name";
@@ -21,7 +21,7 @@ namespace Dalvato.Preferences {
         public const string TOUR_COMPLETED = "tour_completed";
         public const string LAST_UPDATES_PRODUCTS = "last_updates_products";
         public const string LAST_UPDATES_DIGITAL_ACADEMY = "last_updates_digital_academy";
-        public const string LAST_UPDATES_HTLM_MANUAL = "last_updates_html_manual";
+        public const string LAST_UPDATES_HTML_MANUAL = "last_updates_html_manual";
         public const string LAST_UPDATES_SUPPORT = "last_updates_support";
         public const string LAST_UPDATES_CAROUSEL = "last_updates_carosel";
         public const string LAST_UPDATES_TOUR = "last_updates_tour";

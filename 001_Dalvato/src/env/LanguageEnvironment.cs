@@ -38,7 +38,7 @@ namespace Dalvato.env
         /// <summary>
         /// Same fallback rule as getSupport, for the footnote on programmable support.
         /// </summary>
-        public static string getPostScrittum(string langCode)
+        public static string getPostScriptum(string langCode)
         {
             string localizedText = PS_EN;
             switch (langCode)

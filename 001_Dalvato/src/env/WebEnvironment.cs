@@ -2,7 +2,7 @@ namespace Dalvato.env
 {
     /// <summary>
     /// Request parameter names, action values and response keys used when talking to the web API at
-    /// ULR plus MAIN_URI.
+    /// URL plus MAIN_URI.
     /// </summary>
     class WebEnvironment
     {
@@ -11,7 +11,7 @@ namespace Dalvato.env
         /// <summary>
         /// The environment variable DALVATO_URL, when set, points the app at another server.
         /// </summary>
-        public static readonly string ULR = System.Environment.GetEnvironmentVariable("DALVATO_URL") ?? "https://www.vendor-app.example";
+        public static readonly string URL = System.Environment.GetEnvironmentVariable("DALVATO_URL") ?? "https://www.vendor-app.example";
         public const string MAIN_URI = "/app2.php";
         /// <summary>
         /// The name of the query parameter that selects the API action; the action values are

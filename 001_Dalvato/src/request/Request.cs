@@ -16,7 +16,7 @@ using Xamarin.Forms;
 namespace Dalvato.request
 {
     /// <summary>
-    /// The client of the web API at WebEnvironment.ULR plus MAIN_URI. Each data method fetches one
+    /// The client of the web API at WebEnvironment.URL plus MAIN_URI. Each data method fetches one
     /// action, replaces what it fetched in HomePage.dataAccess and, when showProgress is true, shows
     /// its step on the loading page. Start-up and data methods throw on a transport, HTTP or parse
     /// failure; the ones whose callers cannot catch swallow it.
@@ -30,7 +30,7 @@ namespace Dalvato.request
         #region transport
         private static string Endpoint(string action)
         {
-            return WebEnvironment.ULR + WebEnvironment.MAIN_URI + "?" + WebEnvironment.action + "=" + Uri.EscapeDataString(action);
+            return WebEnvironment.URL + WebEnvironment.MAIN_URI + "?" + WebEnvironment.action + "=" + Uri.EscapeDataString(action);
         }
 
         private static async Task<JToken> Get(string action, params (string name, string value)[] parameters)

@@ -26,7 +26,7 @@ namespace Dalvato.View.uc
                 // Any exception in this block, including a failed cast, is caught, so Desc keeps
                 // its previous value.
                 hub = (renrelor.web.IHub)BindingContext;
-                hubLocalizeInfos = Page.HomePage.dataAccess.GetIHubLocalizeInfoFromPreviewId(hub.Id);
+                hubLocalizeInfos = Page.HomePage.dataAccess.GetIHubLocalizeInfoFromHubId(hub.Id);
                 IEnumerable<renrelor.web.IHubLocalizeInfo> currentIHubPreviewLocaleCollection = hubLocalizeInfos
                         .Where(hubLocalize => hubLocalize.Lang.ToUpper() == (Xamarin.Forms.Application.Current.Properties["language"] as string).ToUpper());
                 // Languages match in any casing. When no entry matches the chosen language, fall
