@@ -11,7 +11,7 @@ namespace Dalvato.renrelor.web
     {
         private int id;
         private string couText;
-        private string couLang;
+        private string langText;
         private string selectText;
         private string goText;
         private string language;
@@ -51,7 +51,7 @@ namespace Dalvato.renrelor.web
         }
 
         /// <summary>
-        /// The backing field is couLang, but the column is named LangText and the JSON key is
+        /// The backing field is langText, the column is named LangText and the JSON key is
         /// _APP_LANGUAGE.
         /// </summary>
         [NotNull]
@@ -60,11 +60,11 @@ namespace Dalvato.renrelor.web
         {
             get
             {
-                return couLang;
+                return langText;
             }
             set
             {
-                couLang = value;
+                langText = value;
                 OnPropertyChanged("langText");
             }
         }

@@ -121,10 +121,10 @@ namespace Dalvato.renrelor.web
         /// </summary>
         public string getMBSize()
         {
-            double i = System.Convert.ToInt32(size);
+            double fileSize = System.Convert.ToInt32(size);
             // Math.Round rounds half to even by default, so a midpoint such as 1.125 becomes 1.12.
-            i = System.Math.Round((i / 1048576), 2);
-            return i.ToString() + " MB";
+            fileSize = System.Math.Round((fileSize / 1048576), 2);
+            return fileSize.ToString() + " MB";
         }
 
         // methods

@@ -82,9 +82,9 @@ namespace Dalvato.renrelor.web
         /// </summary>
         public string getMBSize()
         {
-            Double tmp = Convert.ToInt32(this.size);
-            tmp = Math.Round(tmp / 1048576, 2);
-            return tmp.ToString() + " MB";
+            Double fileSize = Convert.ToInt32(this.size);
+            fileSize = Math.Round(fileSize / 1048576, 2);
+            return fileSize.ToString() + " MB";
         }
 
         /// <summary>
