@@ -18,7 +18,7 @@ namespace Dalvato.Page
             NavigationPage.SetHasNavigationBar(this, false);
 
 
-            var webView = new LocalHtlmWebView()
+            var webView = new LocalHtmlWebView()
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,

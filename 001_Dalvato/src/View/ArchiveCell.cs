@@ -21,12 +21,12 @@ namespace Dalvato.View {
             mainContainer.BackgroundColor = Color.FromHex("#ffffff");
             elementContainer.BackgroundColor = Color.FromHex("#ffffff");
 
-            Label type = new Label()
+            Label nameText = new Label()
             {
                 TextColor = Color.FromHex("#ef6c0e"),
                 GestureRecognizers = { new TapGestureRecognizer { Command = new Command(openFileLocal) } }
             };
-            type.FontFamily = Device.OnPlatform<string>(
+            nameText.FontFamily = Device.OnPlatform<string>(
                   iOS: "Raleway-Regular.ttf#Raleway-Regular",
                   Android: "Raleway-Regular.ttf#Raleway-Regular",
                   WinPhone: "Comic Sans MS");
@@ -67,7 +67,7 @@ namespace Dalvato.View {
 
             // Bindings resolve against the BindingContext by property name, so renaming those
             // properties on FileDownloaded silently blanks the labels.
-            type.SetBinding(Label.TextProperty, "Name");
+            nameText.SetBinding(Label.TextProperty, "Name");
             langText.SetBinding(Label.TextProperty, "Languages");
             dateText.SetBinding(Label.TextProperty, "Release_date");
 
@@ -108,7 +108,7 @@ namespace Dalvato.View {
 
 
             imageNameS.Children.Add(img);
-            imageNameS.Children.Add(type);
+            imageNameS.Children.Add(nameText);
 
             StackLayout iconSection = new StackLayout {
                 Orientation = StackOrientation.Horizontal,
@@ -146,8 +146,7 @@ namespace Dalvato.View {
         protected override void OnBindingContextChanged() {
             try {
                 currentFile = (Dalvato.renrelor.web.FileDownloaded)BindingContext;
-                string size = currentFile.getMBSize();
-                sizeText.Text = size;
+                sizeText.Text = currentFile.getMBSize();
             } catch (System.Exception) { }
             base.OnBindingContextChanged();
         }

@@ -79,7 +79,7 @@ namespace Dalvato.View {
 
             containerMain.Children.Add(buttonContainer);
 
-            Frame text = new Frame {
+            Frame frame = new Frame {
                 BackgroundColor = Color.FromHex("#ffffff"),
                 HasShadow = true,
                 CornerRadius = 10,
@@ -88,7 +88,7 @@ namespace Dalvato.View {
                 Content = containerMain
             };
 
-            Content = text;
+            Content = frame;
         }
 
         private void closePopup() {

@@ -101,7 +101,7 @@ namespace Dalvato.View {
 
             containerMain.Children.Add(buttonContainer);
 
-            Frame text = new Frame {
+            Frame frame = new Frame {
                 BackgroundColor = Color.FromHex("#ffffff"),
                 HasShadow = true,
                 CornerRadius = 10,
@@ -110,7 +110,7 @@ namespace Dalvato.View {
                 Content = containerMain
             };
 
-            Content = text;
+            Content = frame;
         }
 
         private void closePopup() {

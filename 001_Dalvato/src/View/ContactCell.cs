@@ -11,7 +11,7 @@ namespace Dalvato.View
         public ContactCell()
         {
             StackLayout mainLayout = new StackLayout();
-            StackLayout messageOutBox = new StackLayout();
+            StackLayout contactStack = new StackLayout();
             
             // All three labels pick the font per platform through Device.OnPlatform; on Android
             // and iOS the value is the font file plus the family name after '#'.
@@ -102,13 +102,13 @@ namespace Dalvato.View
             emailStack.Children.Add(emailLabel);
 
             // Children stack top to bottom in the order added: name, phone, e-mail.
-            messageOutBox.Orientation = StackOrientation.Vertical;
-            messageOutBox.VerticalOptions = LayoutOptions.FillAndExpand;
-            messageOutBox.Children.Add(nameFrame);
-            messageOutBox.Children.Add(phoneStack);
-            messageOutBox.Children.Add(emailStack);
+            contactStack.Orientation = StackOrientation.Vertical;
+            contactStack.VerticalOptions = LayoutOptions.FillAndExpand;
+            contactStack.Children.Add(nameFrame);
+            contactStack.Children.Add(phoneStack);
+            contactStack.Children.Add(emailStack);
            
-            mainLayout.Children.Add(messageOutBox);
+            mainLayout.Children.Add(contactStack);
             mainLayout.VerticalOptions = LayoutOptions.FillAndExpand;
             // Vertical padding of 16 on the outer layout keeps rows visually apart, since the
             // inner stacks only set horizontal margins.

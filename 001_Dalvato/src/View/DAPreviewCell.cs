@@ -47,7 +47,7 @@ namespace Dalvato.View
 				Aspect = Aspect.Fill
 			};
 
-			MyLabel plusIcon = new MyLabel
+			MyLabel categoryLabel = new MyLabel
 			{
 				HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center,
 				VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
@@ -62,7 +62,7 @@ namespace Dalvato.View
 				BackgroundColor = Color.FromHex("#555"), Padding = new Xamarin.Forms.Thickness(16, 16, 16, 16),
 				HeightRequest = 24, VerticalOptions = LayoutOptions.CenterAndExpand,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
-				Children = {plusIcon}
+				Children = {categoryLabel}
 			};
 
 			title = new MyLabel
@@ -98,7 +98,7 @@ namespace Dalvato.View
 			};
 
 			previewImage.SetBinding (Image.SourceProperty,"Image");
-			plusIcon.SetBinding (Label.TextProperty, "Category");
+			categoryLabel.SetBinding (Label.TextProperty, "Category");
 
 			Children.Add(previewImage);
 			Children.Add(infoLabelFrame);

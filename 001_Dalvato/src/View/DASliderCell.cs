@@ -63,7 +63,7 @@ namespace Dalvato.View
 				BackgroundColor = Color.FromHex("#ffffff")
 			};
 
-			var idolFrame = new StackLayout
+			var gridContainer = new StackLayout
 			{
 				BackgroundColor = Color.FromHex("#ffffff"),
 				Children	= {
@@ -72,7 +72,7 @@ namespace Dalvato.View
 			};
 
 			background.VerticalOptions = LayoutOptions.Start;
-			background.Children.Add(idolFrame);
+			background.Children.Add(gridContainer);
 			
 			View = new Frame{ Content = background, HasShadow = false, Margin = new Thickness(16, 0, 16, 0), Padding = 0};
 		}

@@ -332,12 +332,12 @@ namespace Dalvato.View
         {
             List<Filter> familys = new List<Filter>();
 
-            List<ManualHtml> manualsHtmlByfamily = manuals.Where(manualsHtml => manualsHtml.Lang.Contains(lang.FilterId)).ToList();
+            List<ManualHtml> manualsHtmlByLang = manuals.Where(manualsHtml => manualsHtml.Lang.Contains(lang.FilterId)).ToList();
 
             foreach (var family in familyFilter)
             {
                 bool exists = false;
-                foreach (var manual in manualsHtmlByfamily)
+                foreach (var manual in manualsHtmlByLang)
                 {
                     if (!exists && manual.Families.Split(',').Contains(family.FilterId))
                     {

@@ -16,7 +16,7 @@ namespace Dalvato.View
 
         private void Initialize()
         {
-            ActivityIndicator frame = new ActivityIndicator
+            ActivityIndicator spinner = new ActivityIndicator
             {
                 IsVisible = true,
                 IsRunning = true,
@@ -24,7 +24,7 @@ namespace Dalvato.View
                 HorizontalOptions = LayoutOptions.Center,
             };
 
-            this.Content = frame;
+            this.Content = spinner;
         }
     }
 }

@@ -5,11 +5,11 @@ namespace Dalvato.View
     /// <summary>
     /// Named WebView subclass with no added behavior, so platform code can target it on its own.
     /// </summary>
-    public class LocalHtlmWebView : WebView
+    public class LocalHtmlWebView : WebView
     {
 
 
-        public LocalHtlmWebView() : base()
+        public LocalHtmlWebView() : base()
         {
 
         }

@@ -74,13 +74,13 @@ namespace Dalvato.View
             dateText.SetBinding(Label.TextProperty, "Release_date");
 
 
-            StackLayout checkBoxLayout = new StackLayout
+            StackLayout iconNameLayout = new StackLayout
             {
                 Margin = new Thickness(16, 0, 16, 0),
                 Orientation = StackOrientation.Horizontal,
             };
 
-            Image checkImg = new Image
+            Image docIcon = new Image
             {
                 WidthRequest = 16,
                 HeightRequest = 16,
@@ -114,8 +114,8 @@ namespace Dalvato.View
                     }
             };
 
-            checkBoxLayout.Children.Add(checkImg);
-            checkBoxLayout.Children.Add(nameTextCell);
+            iconNameLayout.Children.Add(docIcon);
+            iconNameLayout.Children.Add(nameTextCell);
 
             StackLayout lastCellLayout = new StackLayout
             {
@@ -129,7 +129,7 @@ namespace Dalvato.View
 
             verticalStackLayout.Orientation = StackOrientation.Vertical;
             verticalStackLayout.VerticalOptions = LayoutOptions.FillAndExpand;
-            verticalStackLayout.Children.Add(checkBoxLayout);
+            verticalStackLayout.Children.Add(iconNameLayout);
             verticalStackLayout.Children.Add(bottomView);
             verticalStackLayout.Children.Add(bottomView2);
             verticalStackLayout.Children.Add(lastCellLayout);
@@ -152,8 +152,7 @@ namespace Dalvato.View
                 // currentFile then keeps the previous item or stays null, and sizeText keeps its
                 // old text.
                 currentFile = (ManualHtml)BindingContext;
-                var docsize = currentFile.getMBSize();
-                sizeText.Text = docsize;
+                sizeText.Text = currentFile.getMBSize();
             }
             catch (Exception)
             {

@@ -38,11 +38,10 @@ namespace Dalvato.View
             StackLayout frmStack = new StackLayout();
             frmStack.BackgroundColor = Color.FromHex("#eeeeee");
             frmStack.Padding = new Thickness(0, 16, 0, 0);
-            var mStack = frmStack;
 
             // Only the title label carries this tap, so tapping the dates, size or picker does not
             // open the manual.
-            TapGestureRecognizer tt = new TapGestureRecognizer()
+            TapGestureRecognizer titleTap = new TapGestureRecognizer()
             {
                 Command = new Command(OpenFile)
             };
@@ -51,7 +50,7 @@ namespace Dalvato.View
             {
                 TextColor = Color.FromHex("#ef6c0e"),
                 GestureRecognizers = {
-                               tt
+                               titleTap
                 }
             };
             // On the first two platforms the font is named as "file.ttf#face"; the third platform
@@ -216,12 +215,12 @@ namespace Dalvato.View
             bottomLayout.Spacing = 2;
             topLayout.Children.Add(langLayout);
 
-            mStack.Orientation = StackOrientation.Vertical;
+            frmStack.Orientation = StackOrientation.Vertical;
 
-            mStack.VerticalOptions = LayoutOptions.EndAndExpand;
-            mStack.Children.Add(dwnlstack);
-            mStack.Children.Add(topLayout);
-            mainStack.Children.Add(mStack);
+            frmStack.VerticalOptions = LayoutOptions.EndAndExpand;
+            frmStack.Children.Add(dwnlstack);
+            frmStack.Children.Add(topLayout);
+            mainStack.Children.Add(frmStack);
             mainStack.Children.Add(new BoxView
             {
                 BackgroundColor = Color.FromHex("#ef6c0e"),
@@ -315,7 +314,7 @@ namespace Dalvato.View
         /// Same update as the SelectedIndexChanged handler, with a standard event-handler
         /// signature.
         /// </summary>
-        void wv(object sender, EventArgs args)
+        void OnFileLangPickerSelectedIndexChanged(object sender, EventArgs args)
         {
             selectedIndexFile = fileLangPicker.SelectedIndex;
             if (currentFile != null)

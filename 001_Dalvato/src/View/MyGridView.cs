@@ -18,9 +18,8 @@ namespace Dalvato.View
 			{
 				this.Children.Add(view, column, row);
 				column++;
-				// Compares with the literal 2, so changing COLUMN_NUMBER alone does not change the
-				// wrap. Example: the third view goes to column 0, row 1.
-				if (column % 2 == 0) {
+				// Wraps after COLUMN_NUMBER views. Example: the third view goes to column 0, row 1.
+				if (column % COLUMN_NUMBER == 0) {
 					column = 0;
 					row++;
 				}

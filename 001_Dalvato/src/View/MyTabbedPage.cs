@@ -22,14 +22,14 @@ namespace Dalvato.View
             MenuLabels menuLabels = null;
             if (HomePage.dataAccess != null)
             {
-                var r = HomePage.dataAccess.GetMenuLabelFromLanguage(Application.Current.Properties["language"] as string);
-                if (r != null)
+                var labelSets = HomePage.dataAccess.GetMenuLabelFromLanguage(Application.Current.Properties["language"] as string);
+                if (labelSets != null)
                 {
                     // Only the last label set returned is kept; an empty result leaves the text as
                     // it was.
-                    foreach (var l in r)
+                    foreach (var labels in labelSets)
                     {
-                        menuLabels = l;
+                        menuLabels = labels;
                     }
                 }
 

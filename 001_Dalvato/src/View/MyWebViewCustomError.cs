@@ -11,13 +11,13 @@ namespace Dalvato.View
         private string errorMessage = "Check your connection and retry.";
         public MyWebViewCustomError()
         {
-            this.Navigated += this.yo;
+            this.Navigated += this.onNavigated;
         }
 
         /// <summary>
         /// After any failed navigation, this loads the local error HTML and shows the alert.
         /// </summary>
-        void yo(object s, WebNavigatedEventArgs e)
+        void onNavigated(object s, WebNavigatedEventArgs e)
         {
             if (e.Result != WebNavigationResult.Success)
             {

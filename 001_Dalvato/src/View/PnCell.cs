@@ -9,7 +9,7 @@ namespace Dalvato.View
         public PnCell()
         {
             var stack = new StackLayout();
-            var hStack = new StackLayout();
+            var vStack = new StackLayout();
 
             var label = new Label { TextColor = Color.FromHex("#ef6c0e") };
             // Raleway on iOS and Android; WinPhone gets a system font.
@@ -21,12 +21,12 @@ namespace Dalvato.View
 
 
 
-            hStack.Orientation = StackOrientation.Vertical;
-            hStack.VerticalOptions = LayoutOptions.FillAndExpand;
+            vStack.Orientation = StackOrientation.Vertical;
+            vStack.VerticalOptions = LayoutOptions.FillAndExpand;
 
-            hStack.Children.Add(label);
+            vStack.Children.Add(label);
 
-            stack.Children.Add(hStack);
+            stack.Children.Add(vStack);
            
             stack.VerticalOptions = LayoutOptions.FillAndExpand;
             stack.Padding = new Thickness(16, 16, 16, 16);

@@ -11,8 +11,8 @@ namespace Dalvato.View
     /// </summary>
     public class ProdDetailCell : ViewCell
     {
-        private Label left;
-        private Label right;
+        private Label featureLabel;
+        private Label valueLabel;
         public ProductPageLabels productPageLabels
         {
             get;
@@ -42,7 +42,7 @@ namespace Dalvato.View
 
 
 
-            left = new Label
+            featureLabel = new Label
             {
                 TextColor = Color.FromHex("#555"),
                 VerticalOptions = LayoutOptions.Center,
@@ -50,11 +50,9 @@ namespace Dalvato.View
                 Padding = 0
               
             };
-            Label label = this.left;
+            featureLabel.SetBinding(Label.TextProperty, nameof(FeatureDetails.Feature));
 
-            label.SetBinding(Label.TextProperty, nameof(FeatureDetails.Feature));
-
-            right = new Label
+            valueLabel = new Label
             {
               
                 FontFamily = Device.OnPlatform(
@@ -68,15 +66,13 @@ namespace Dalvato.View
 
                 VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center
             };
-            right.FontAttributes = FontAttributes.Bold;
+            valueLabel.FontAttributes = FontAttributes.Bold;
 
-            Label secondLabel = this.right;
+            valueLabel.SetBinding(Label.TextProperty, nameof(FeatureDetails.Val));
+            featureLabel.TextColor = Color.FromHex("#555");
+            featureLabel.FontAttributes = FontAttributes.Bold;
 
-            secondLabel.SetBinding(Label.TextProperty, nameof(FeatureDetails.Val));
-            left.TextColor = Color.FromHex("#555");
-            left.FontAttributes = FontAttributes.Bold;
-
-            right.TextColor = Color.FromHex("#555");
+            valueLabel.TextColor = Color.FromHex("#555");
 
 
             var leftStack = new StackLayout
@@ -101,16 +97,16 @@ namespace Dalvato.View
                 BackgroundColor = Color.FromHex("#eeeeee")
             };
 
-            grid.Children.Add(this.left, 0, 0);
-            grid.Children.Add(this.right, 0, 1);
-            var hStack = new StackLayout
+            grid.Children.Add(this.featureLabel, 0, 0);
+            grid.Children.Add(this.valueLabel, 0, 1);
+            var vStack = new StackLayout
             {
                 Orientation = StackOrientation.Vertical
             };
 
 
-            hStack.Children.Add(grid);
-            hStack.Children.Add(boxView);
+            vStack.Children.Add(grid);
+            vStack.Children.Add(boxView);
 
 
             
@@ -118,7 +114,7 @@ namespace Dalvato.View
             {
                 Margin = new Thickness(16, 0, 16, 0),
                 Padding = 0,
-                Content = hStack,
+                Content = vStack,
                 HasShadow = false
             };
 
@@ -145,7 +141,7 @@ namespace Dalvato.View
             {
                 // Cells are reused, and the colour is never set back to grey here, so a reused
                 // cell can keep the orange on other features.
-                right.TextColor = Color.FromHex("#ef6c0e");
+                valueLabel.TextColor = Color.FromHex("#ef6c0e");
             }
 
 

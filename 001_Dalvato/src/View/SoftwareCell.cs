@@ -303,7 +303,7 @@ namespace Dalvato.View
 
 
             // Shows the software badge bound to BadgeUrl, left of the title.
-            Xamarin.Forms.Image QRcodeImg = new Xamarin.Forms.Image
+            Xamarin.Forms.Image badgeImage = new Xamarin.Forms.Image
             {
                 HeightRequest = 45,
                 WidthRequest = 75,
@@ -313,9 +313,9 @@ namespace Dalvato.View
                 Margin = new Thickness(16, 0, 0, 0),
             };
 
-            _imagesStack.Children.Add(QRcodeImg);
+            _imagesStack.Children.Add(badgeImage);
 
-            QRcodeImg.SetBinding(Xamarin.Forms.Image.SourceProperty, nameof(Software.BadgeUrl));
+            badgeImage.SetBinding(Xamarin.Forms.Image.SourceProperty, nameof(Software.BadgeUrl));
 
 
             panelTipo1Rule3.Children.Add(horizontalVersion);
@@ -355,10 +355,9 @@ namespace Dalvato.View
             try
             {
                 software = (Software)BindingContext;
-                var currentPartNumber = software.SoftwareID;
                 // The releases query runs again on every enumeration if it is lazy, once here and
                 // once per picker change.
-                releases = HomePage.dataAccess.GetAllSoftwareReleases(currentPartNumber);
+                releases = HomePage.dataAccess.GetAllSoftwareReleases(software.SoftwareID);
 
                 // A recycled cell drops the earlier software's entries and release first.
                 releaseVersionPicker.Items.Clear();
