@@ -59,7 +59,7 @@ namespace Dalvato.Page
             firstSelectedId = null;
             secondSelectedId = null;
             mainTrees = HomePage.dataAccess.GetTreeFromLevel(1);
-            mainCollection.ItemsSource = (IEnumerable)mainTrees;
+            mainCollection.ItemsSource = mainTrees;
 
             Application.Current.MainPage.ToolbarItems.Clear();
 
@@ -82,7 +82,7 @@ namespace Dalvato.Page
             secondSelectedId = null;
             await Request.GetTreeL2(countryAndLanguage, id, true);
             secondTrees = HomePage.dataAccess.GetTreeFromLevel(2);
-            level2Collection.ItemsSource = (IEnumerable)secondTrees;
+            level2Collection.ItemsSource = secondTrees;
 
             level1Layout.IsVisible = false;
             level2Layout.IsVisible = true;
@@ -100,7 +100,7 @@ namespace Dalvato.Page
             secondSelectedId = id;
             await Request.GetTreeL3(countryAndLanguage, firstSelectedId, id, true);
             thirdTrees = HomePage.dataAccess.GetTreeFromLevel(3);
-            level3Collection.ItemsSource = (IEnumerable)thirdTrees;
+            level3Collection.ItemsSource = thirdTrees;
 
             level1Layout.IsVisible = false;
             level2Layout.IsVisible = false;
@@ -123,7 +123,7 @@ namespace Dalvato.Page
             secondSelectedId = null;
             await Request.GetTreeL3Jump(countryAndLanguage, id, true);
             thirdTrees = HomePage.dataAccess.GetTreeFromLevel(3);
-            level3Collection.ItemsSource = (IEnumerable)thirdTrees;
+            level3Collection.ItemsSource = thirdTrees;
 
             level1Layout.IsVisible = false;
             level2Layout.IsVisible = false;
@@ -141,7 +141,7 @@ namespace Dalvato.Page
             thirdSelectedId = id;
             await Request.GetTreeL4(countryAndLanguage, firstSelectedId, secondSelectedId, id, true);
             fourthTrees = HomePage.dataAccess.GetTreeFromLevel(4);
-            level4Collection.ItemsSource = (IEnumerable)fourthTrees;
+            level4Collection.ItemsSource = fourthTrees;
 
             level1Layout.IsVisible = false;
             level2Layout.IsVisible = false;
@@ -184,35 +184,35 @@ namespace Dalvato.Page
             _titleNames = new List<string>();
             _titleNames.Add(Xamarin.Essentials.Preferences.Get(ApplicationPreferences.PageTitle, string.Empty));
 
-            var id = (e.CurrentSelection[0] as Tree);
-            _titleNames.Add(id.Name.Trim());
+            var tree = (e.CurrentSelection[0] as Tree);
+            _titleNames.Add(tree.Name.Trim());
 
-            if (id.JumpL3)
+            if (tree.JumpL3)
             {
-                displayLevel3Jump(id.Id, true);
+                displayLevel3Jump(tree.Id, true);
             }
             else
             {
-                displayLevel2(id.Id, true);
+                displayLevel2(tree.Id, true);
             }
         }
 
         private void OnL2SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.CurrentSelection.Count == 0) return;
-            var id = (e.CurrentSelection[0] as Tree);
-            _titleNames.Add(id.Name.Trim());
+            var tree = (e.CurrentSelection[0] as Tree);
+            _titleNames.Add(tree.Name.Trim());
 
-            displayLevel3(id.Id, true);
+            displayLevel3(tree.Id, true);
         }
 
         private void OnL3SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.CurrentSelection.Count == 0) return;
-            var id = (e.CurrentSelection[0] as Tree);
-            _titleNames.Add(id.Name.Trim());
+            var tree = (e.CurrentSelection[0] as Tree);
+            _titleNames.Add(tree.Name.Trim());
 
-            displayLevel4(id.Id, true);
+            displayLevel4(tree.Id, true);
         }
 
         /// <summary>
@@ -222,16 +222,15 @@ namespace Dalvato.Page
         private void OnL4SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.CurrentSelection.Count == 0) return;
-            var id = (e.CurrentSelection[0] as Tree);
-            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, id.Name.Trim());
+            var tree = (e.CurrentSelection[0] as Tree);
+            Xamarin.Essentials.Preferences.Set(ApplicationPreferences.PageTitle, tree.Name.Trim());
 
-            navigateToProductPage(id.Id);
+            navigateToProductPage(tree.Id);
         }
 
         async void navigateToProductPage(string productNumber)
         {
-            Base.BasePage bp = new Base.BasePage { Title = "Testing title", Content = new ProductsPage(productNumber) };
-            await Application.Current.MainPage.Navigation.PushAsync(bp);
+            await Application.Current.MainPage.Navigation.PushAsync(new Base.BasePage { Title = "Testing title", Content = new ProductsPage(productNumber) });
         }
 
         void CancelOperation()

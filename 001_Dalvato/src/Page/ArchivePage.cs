@@ -108,14 +108,14 @@ namespace Dalvato.Page
             if (listView != null)
             {
                 IEnumerable<renrelor.web.FileDownloaded> files = HomePage.dataAccess.GetAllDownloadedFiles();
-                var lenght = 0;
+                var length = 0;
                 // The result is walked once just to count it. ItemsSource then gets the same
                 // enumerable, which is enumerated again.
                 foreach (FileDownloaded e in files)
                 {
-                    lenght++;
+                    length++;
                 }
-                if (files != null && lenght > 0)
+                if (files != null && length > 0)
                 {
                     emptyLayout.IsVisible = false;
                     listView.IsVisible = true;
@@ -155,12 +155,12 @@ namespace Dalvato.Page
             if (listView != null)
             {
                 IEnumerable<renrelor.web.FileDownloaded> files = HomePage.dataAccess.GetAllDownloadedFiles();
-                var lenght = 0;
+                var length = 0;
                 foreach (FileDownloaded e in files)
                 {
-                    lenght++;
+                    length++;
                 }
-                if (files != null && lenght > 0)
+                if (files != null && length > 0)
                 {
                     emptyLayout.IsVisible = false;
                     listView.IsVisible = true;

@@ -22,7 +22,7 @@ namespace Dalvato.Page {
         /// profile state.
         /// </summary>
         public AuthPage() {
-            loginCallback = reloadPageContet;
+            loginCallback = reloadPageContent;
             Init();
         }
 
@@ -45,7 +45,7 @@ namespace Dalvato.Page {
             else {
                 // Each time the profile is shown, the policy flag is reset to the string "false".
                 Application.Current.Properties["policy_readed"] = "false";
-                page = new ProfilePage(reloadPageContet);
+                page = new ProfilePage(reloadPageContent);
             }
                 
 			// Device.OnPlatform takes iOS, Android and Windows values in that order, so only iOS
@@ -95,7 +95,7 @@ namespace Dalvato.Page {
 		/// Rebuilds the content for the current sign-in state, then notifies the listener, if any,
 		/// that the view changed.
 		/// </summary>
-		public void reloadPageContet() {
+		public void reloadPageContent() {
 			Init();
 			if(ActionChangeCallback != null) {
 				ActionChangeCallback();

@@ -48,7 +48,6 @@ namespace Dalvato.Page
             // "fr" has no region, so no country is stored and currentCountry stays null.
             if (!Application.Current.Properties.ContainsKey(Constants.ApplicationPreferences.country))
             {
-                CultureInfo culture = CultureInfo.CurrentUICulture;
                 string[] languageCountry = CultureInfo.CurrentUICulture.Name.Split('-');
                 string country = null;
                 if(languageCountry != null && languageCountry.Length > 1)
@@ -83,7 +82,6 @@ namespace Dalvato.Page
             // code with no matching row is still saved.
             if (!Application.Current.Properties.ContainsKey(Constants.ApplicationPreferences.language))
             {
-                CultureInfo culture = CultureInfo.CurrentUICulture;
                 string[] languageCountry = CultureInfo.CurrentUICulture.Name.Split('-');
                 string language = null;
                 if (languageCountry != null && languageCountry.Length > 0)
@@ -228,8 +226,8 @@ namespace Dalvato.Page
                 Country currentCountry = null;
                 // Pickers hold display names, so the records are looked up again by name to get
                 // their codes. When several rows match, the last one wins.
-                IEnumerable<Country> country = HomePage.dataAccess.GetCountryByName(countryPicker.Items[countryPicker.SelectedIndex]);
-                foreach(Country c in country)
+                IEnumerable<Country> countries = HomePage.dataAccess.GetCountryByName(countryPicker.Items[countryPicker.SelectedIndex]);
+                foreach(Country c in countries)
                 {
                     currentCountry = c;
                 }
@@ -317,10 +315,10 @@ namespace Dalvato.Page
             // The firstLaunch key is stored with its own name as the value; only the key's
             // presence is meaningful in this file.
             Application.Current.Properties[Constants.ApplicationPreferences.firstLaunch] = Constants.ApplicationPreferences.firstLaunch;
-            IEnumerable<CountryPageLabels> countryPageLabelsCountryPageLabels = HomePage.dataAccess.GetCountryPageLabelsFromLanguage(Application.Current.Properties[Constants.ApplicationPreferences.language] as String);
-            if (countryPageLabelsCountryPageLabels != null)
+            IEnumerable<CountryPageLabels> countryPageLabelList = HomePage.dataAccess.GetCountryPageLabelsFromLanguage(Application.Current.Properties[Constants.ApplicationPreferences.language] as String);
+            if (countryPageLabelList != null)
             {
-                foreach (CountryPageLabels c in countryPageLabelsCountryPageLabels)
+                foreach (CountryPageLabels c in countryPageLabelList)
                 {
                     this.countryPageLabels = c;
                 }

@@ -266,8 +266,8 @@ namespace Dalvato.Page
         {
             // The native side gets 1.0 when the page becomes visible and 0.0 when it is hidden,
             // passed as the new value with 0.0 as the old value.
-            double ai = (active) ? 1.0 : 0.0;
-            CallToNativeMethod?.Invoke(this, new ValueChangedEventArgs(0.0, ai));
+            double newValue = (active) ? 1.0 : 0.0;
+            CallToNativeMethod?.Invoke(this, new ValueChangedEventArgs(0.0, newValue));
         }
 
         public void navigateToPrevious()

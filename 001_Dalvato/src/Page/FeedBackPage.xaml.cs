@@ -103,7 +103,7 @@ namespace Dalvato.Page
                 Command = new Command(sendFeedback),
             };
 
-            var grid = new ScrollView
+            var scrollView = new ScrollView
             {
                 Content = new StackLayout
                 {
@@ -117,7 +117,7 @@ namespace Dalvato.Page
                     Padding = new Thickness(0,20,0,20),
                 }
             };
-            Content = grid;
+            Content = scrollView;
         }
 
 

@@ -96,15 +96,15 @@ namespace Dalvato.Page
                     initCountry.Language = extracted;
                 }
 
-                var l = dataAccess.GetLanguageNameByCode(Application.Current.Properties["language"] as string);
+                var languages = dataAccess.GetLanguageNameByCode(Application.Current.Properties["language"] as string);
                 // The device language code is kept only if the local language table knows it; the
                 // loop leaves the last match. Otherwise the language falls back to "en".
-                if (l.Count() > 0)
+                if (languages.Count() > 0)
                 {
-                    foreach (var ll in l)
+                    foreach (var language in languages)
                     {
-                        Application.Current.Properties["language"] = ll.Code;
-                        initCountry.Language = ll.Code;
+                        Application.Current.Properties["language"] = language.Code;
+                        initCountry.Language = language.Code;
                     }                    
                 }
                 else

@@ -70,7 +70,7 @@ namespace Dalvato.Page
         /// Appends on a new line, so the text grows with every call until replaceDownloadDesc
         /// resets it.
         /// </summary>
-        public void setDownloadDesc(string desc)
+        public void appendDownloadDesc(string desc)
         {
 
             downloadDescription.Text = downloadDescription.Text + "\n" + desc;

@@ -64,7 +64,7 @@ namespace Dalvato.Page
                 Children = { navigationBar, line, image },
                 Spacing = 0
             };
-            ((StackLayout)stackLayout).Padding = App.SafeAreaInsets.IsEmpty ? new Thickness(0, 0, 0, 0) : App.SafeAreaInsets;
+            stackLayout.Padding = App.SafeAreaInsets.IsEmpty ? new Thickness(0, 0, 0, 0) : App.SafeAreaInsets;
             Content = stackLayout;
         }
 

@@ -75,7 +75,7 @@ namespace Dalvato.Page
                 Children = { navigationBar, line, pdfView },
                 Spacing = 0
             };
-            ((StackLayout)stackLayout).Padding = App.SafeAreaInsets.IsEmpty ? new Thickness(0, 0, 0, 0) : App.SafeAreaInsets;
+            stackLayout.Padding = App.SafeAreaInsets.IsEmpty ? new Thickness(0, 0, 0, 0) : App.SafeAreaInsets;
             Content = stackLayout;
             // Logs on every page creation, after the layout is set, with contentId passed through
             // unchanged.

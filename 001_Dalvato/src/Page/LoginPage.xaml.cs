@@ -175,7 +175,7 @@ namespace Dalvato.Page
                 // The outcome arrives through onLoginSuccess, which can run before the tab labels
                 // are refreshed and the loading popup is removed.
                 await Request.Login(username,password,fcmToken, onLoginSuccess);
-                ((MainPageTabs)App.mainPageTabs).RefreshLabels();
+                App.mainPageTabs.RefreshLabels();
                 await Navigation.PopPopupAsync();
             }
             catch (Exception e)

@@ -36,8 +36,8 @@ namespace Dalvato.Page
 			// The page is set left-to-right while Master and Detail are set explicitly, because
 			// Detail is replaced on every navigation and needs its direction set again.
 			FlowDirection=FlowDirection.LeftToRight;
-			((VisualElement)Master).FlowDirection = FlowDirection.LeftToRight;
-			((VisualElement)Detail).FlowDirection = FlowDirection.LeftToRight;
+			Master.FlowDirection = FlowDirection.LeftToRight;
+			Detail.FlowDirection = FlowDirection.LeftToRight;
 			
 		}
 
@@ -53,8 +53,8 @@ namespace Dalvato.Page
                 masterPage.ListView.SelectedItem = null;
                 IsPresented = false;
 				FlowDirection=FlowDirection.RightToLeft;	
-				((VisualElement)Master).FlowDirection = FlowDirection.LeftToRight;
-				((VisualElement)Detail).FlowDirection = FlowDirection.LeftToRight;
+				Master.FlowDirection = FlowDirection.LeftToRight;
+				Detail.FlowDirection = FlowDirection.LeftToRight;
             }
         }
 
@@ -76,15 +76,15 @@ namespace Dalvato.Page
             masterPage.ListView.ItemSelected += OnItemSelected;
 
 			FlowDirection=FlowDirection.LeftToRight;
-			((VisualElement)Master).FlowDirection = FlowDirection.LeftToRight;
-			((VisualElement)Detail).FlowDirection = FlowDirection.LeftToRight;
+			Master.FlowDirection = FlowDirection.LeftToRight;
+			Detail.FlowDirection = FlowDirection.LeftToRight;
 		}
         public void changePage(ContentPage page)
         {
             Detail = new NavigationPage(page);
 			FlowDirection=FlowDirection.RightToLeft;	
-			((VisualElement)Master).FlowDirection = FlowDirection.LeftToRight;
-			((VisualElement)Detail).FlowDirection = FlowDirection.LeftToRight;
+			Master.FlowDirection = FlowDirection.LeftToRight;
+			Detail.FlowDirection = FlowDirection.LeftToRight;
         }
         public int LayoutDir { get; set; }
 
@@ -97,7 +97,7 @@ namespace Dalvato.Page
         /// <param name="title">title of the alert</param>
         /// <param name="message">message of the alert</param>
         /// <param name="positiveActionLabel">positive action message</param> 
-        public async Task DisplayAlertPoppupAsync(string title, string message, string positiveActionLabel)
+        public async Task DisplayAlertPopupAsync(string title, string message, string positiveActionLabel)
         {
             // The page is switched to left-to-right only while the alert is open, then set back to
             // right-to-left, whatever it was before.

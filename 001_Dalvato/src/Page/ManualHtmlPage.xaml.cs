@@ -80,12 +80,12 @@ namespace Dalvato.Page
             List<ManualHtmlGroupByTitle> manuals = new List<ManualHtmlGroupByTitle>();
             var aggregateUnit = documentsSql
                                 .GroupBy(manual => (manual.Title, manual.Families, manual.Release_date));
-            foreach (var Manualsla in aggregateUnit)
+            foreach (var manualGroup in aggregateUnit)
             {
                 ManualHtmlGroupByTitle manual = new ManualHtmlGroupByTitle();
-                manual.Title = Manualsla.Key.Title;
-                manual.Families = Manualsla.Key.Families;
-                manual.ManualHtmls = Manualsla.ToList();
+                manual.Title = manualGroup.Key.Title;
+                manual.Families = manualGroup.Key.Families;
+                manual.ManualHtmls = manualGroup.ToList();
                 manuals.Add(manual);
             }
 
@@ -102,7 +102,7 @@ namespace Dalvato.Page
             this.listView.IsVisible = true;
         }
 
-        async Task dowloadManuals() {
+        async Task downloadManuals() {
             Country country = new Country() {
                 Code = "GB",
                 Language = "en"
@@ -174,13 +174,13 @@ namespace Dalvato.Page
             {
                 // Families is a comma-separated list matched on whole entries. For example, "A,B"
                 // matches a filter id "B" but not "A,".
-                manuals = manuals.Where((manualsHtml)=>manualsHtml.Families.Split(',').Contains(family.FilterId)).ToList();
+                manuals = manuals.Where((manualHtml)=>manualHtml.Families.Split(',').Contains(family.FilterId)).ToList();
             }
             if (lang != null)
             {
                 // The language check is a substring test. A Lang of "en,it" matches "it", and it
                 // also matches any id that appears inside it.
-                manuals = manuals.Where((manualsHtml) => manualsHtml.Lang.Contains(lang.FilterId)).ToList();
+                manuals = manuals.Where((manualHtml) => manualHtml.Lang.Contains(lang.FilterId)).ToList();
             }
 
             List<ManualHtmlGroupByTitle> manualsHtmlGroupBy = new List<ManualHtmlGroupByTitle>();
@@ -189,12 +189,12 @@ namespace Dalvato.Page
             // alike.
             var aggregateUnit = manuals
                                 .GroupBy(manual => (manual.Title, manual.Families, manual.Release_date));
-            foreach (var ManualsHtmlla in aggregateUnit)
+            foreach (var manualGroup in aggregateUnit)
             {
                 ManualHtmlGroupByTitle manual = new ManualHtmlGroupByTitle();
-                manual.Title = ManualsHtmlla.Key.Title;
-                manual.Families = ManualsHtmlla.Key.Families;
-                manual.ManualHtmls = ManualsHtmlla.ToList();
+                manual.Title = manualGroup.Key.Title;
+                manual.Families = manualGroup.Key.Families;
+                manual.ManualHtmls = manualGroup.ToList();
                 manualsHtmlGroupBy.Add(manual);
             }
             this.listView.ItemsSource = manualsHtmlGroupBy;

@@ -114,7 +114,7 @@ public class PDFPage : ContentPage {
         // The progress notice is posted to the main thread and the download starts without waiting
         // for it to be dismissed.
         Device.BeginInvokeOnMainThread (async () => await DisplayAlert (downloadPageLabels.DownloadText, downloadPageLabels.DownloadProgressText, downloadPageLabels.OkText));
-        var dowloadManager = CrossDownloadManager.Current;
+        var downloadManager = CrossDownloadManager.Current;
         var parameters = new Dictionary<string, string> ();
         var dwnlFileName = pdfFile.Name;
         parameters.Add ("filename", dwnlFileName);
@@ -122,7 +122,7 @@ public class PDFPage : ContentPage {
         // recorded.
         parameters.Add ("id", "");
         parameters.Add ("format", ".pdf");
-        var file = dowloadManager.CreateDownloadFile (pdfFile.Download, parameters);
+        var file = downloadManager.CreateDownloadFile (pdfFile.Download, parameters);
         // Status changes can arrive off the UI thread, so every alert is posted to the main
         // thread.
         file.PropertyChanged += (sender, e) => {
@@ -172,7 +172,7 @@ public class PDFPage : ContentPage {
           }
         };
         // The second argument is passed straight to the download manager as given.
-        dowloadManager.Start (file, true);
+        downloadManager.Start (file, true);
       }
     }
   }

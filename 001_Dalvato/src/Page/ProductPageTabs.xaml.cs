@@ -57,7 +57,7 @@ namespace Dalvato.Page
                 Xamarin.Essentials.Preferences.Set(Constants.ApplicationPreferences.PageTitle, lastPnTitle);
             }
         }
-        void SetPageTitle(TitleHelper page, bool isZeroLayout)
+        void SetPageTitle(TitleHelper sender, bool isZeroLayout)
         {
             // The title comes from preferences, which tab changes and the part-number handler
             // write, not from the message itself.

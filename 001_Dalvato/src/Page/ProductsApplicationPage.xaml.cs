@@ -650,10 +650,10 @@ namespace Dalvato.Page
             listView.ItemsSource = null;
             if (partNumber != null && partNumber != "")
             {
-                IEnumerable<FeatureDetails> product = HomePage.dataAccess.GetFeatureDetailsFromPN(partNumber);
-                if (product != null)
+                IEnumerable<FeatureDetails> featureDetails = HomePage.dataAccess.GetFeatureDetailsFromPN(partNumber);
+                if (featureDetails != null)
                 {
-                    listView.ItemsSource = product;
+                    listView.ItemsSource = featureDetails;
                     listView.ItemTemplate = detailCell;
                 }
             }
@@ -718,12 +718,12 @@ namespace Dalvato.Page
         /// </summary>
         protected virtual void OnAppearing()
         {
-            var ps = HomePage.dataAccess.GetProductPageLabelsFromLanguage(Application.Current.Properties["language"] as string);
+            var pageLabels = HomePage.dataAccess.GetProductPageLabelsFromLanguage(Application.Current.Properties["language"] as string);
             // The labels are replaced only when some labels were already loaded. The last row for
             // the language wins.
             if (productPageLabels != null)
             {
-                foreach (ProductPageLabels pPL in ps)
+                foreach (ProductPageLabels pPL in pageLabels)
                 {
                     productPageLabels = pPL;
                 }
@@ -799,10 +799,10 @@ namespace Dalvato.Page
 
         private void createAutoCompleteView()
         {
-            string stringa = productPageLabels.EnterText;
+            string entryText = productPageLabels.EnterText;
             autoCompleteView = new AutoCompleteView
             {
-                Placeholder = stringa,
+                Placeholder = entryText,
                 VerticalOptions = LayoutOptions.Start,
 
                 Margin = new Thickness(16, 16, 16, 0),
@@ -828,7 +828,7 @@ namespace Dalvato.Page
             };
             // Any typing drops the current product. Clearing partNumber keeps a later mode switch
             // from restoring a product the user has moved away from.
-            autoCompleteView.TextChanged += (c, e) =>
+            autoCompleteView.TextChanged += (sender, e) =>
             {
                 autoCompleteView.VerticalOptions = LayoutOptions.FillAndExpand;
                 productLine.IsVisible = false;

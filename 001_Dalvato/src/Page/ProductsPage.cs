@@ -807,8 +807,9 @@ namespace Dalvato.Page
                     productImage.Source = null;
                 }
 
-                // The tabs are rebuilt with Specifications selected; the count checks on lines
-                // 1476 to 1490 mean only tabs that have content for this part number are offered.
+                // The tabs are rebuilt with Specifications selected; the count checks in
+                // reInitproductDetailCardItems mean only tabs that have content for this part
+                // number are offered.
                 reInitproductDetailCardItems(productPageLabels.SpecSwitchText);
                 showListElement();
             }
@@ -905,7 +906,7 @@ namespace Dalvato.Page
                         productImage.Source = null;
                     }
 
-                    // showListElement has already run on line 820; this second call comes after
+                    // showListElement has already run above; this second call comes after
                     // the image is set.
                     showListElement();
                 }
@@ -1192,13 +1193,11 @@ namespace Dalvato.Page
         {
             switchPNA = false;
 
-            var switchLayout = new RelativeLayout
+            return new RelativeLayout
             {
                 VerticalOptions = LayoutOptions.Start,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-
-            return switchLayout;
         }
 
         private void createPartNumberFrame()
@@ -1240,7 +1239,7 @@ namespace Dalvato.Page
                         Spacing = 0
                     };
 
-                    Label src = new Label
+                    Label label = new Label
                     {
                         Margin = new Thickness(16, 16, 16, 16),
                         TextColor = Color.FromHex("#ef6c0e"),
@@ -1249,18 +1248,18 @@ namespace Dalvato.Page
                         FontFamily = "Raleway - Regular.ttf",
                     };
 
-                    item.Children.Add(src);
+                    item.Children.Add(label);
 
-                    BoxView _boxview = new BoxView
+                    BoxView separator = new BoxView
                     {
                         HeightRequest = 1,
                         Color = Color.FromHex("#ef6c0e"),
                     };
 
-                    item.Children.Add(_boxview);
+                    item.Children.Add(separator);
 
                     // Set up data bindings.
-                    src.SetBinding(Label.TextProperty, "FullName");
+                    label.SetBinding(Label.TextProperty, "FullName");
 
                     return new ViewCell { View = item };
                 })
@@ -1435,8 +1434,7 @@ namespace Dalvato.Page
 
             header.Children.Add(productDetailCard);
 
-            var cell = GetBadgesCell();
-            header.Children.Add(cell);
+            header.Children.Add(GetBadgesCell());
 
 
             listView = new MyListView

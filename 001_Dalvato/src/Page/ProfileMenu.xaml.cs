@@ -122,7 +122,7 @@ namespace Dalvato.Page
 
 		private void OnSecondaryLoginSuccess(AuthPage sender, object arg)
 		{
-			authPage?.reloadPageContet();
+			authPage?.reloadPageContent();
 		}
 
 		public void ActionChangeCallback()
@@ -134,7 +134,7 @@ namespace Dalvato.Page
             }
             // Tabs 0 and 2 are replaced with new instances so they are built with the new labels;
             // the authPage and feedBackPage fields follow them.
-            Grid grid = (Grid)Switcher;
+            Grid grid = Switcher;
             grid.Children[0] = authPage = new AuthPage();
             grid.Children[2] = feedBackPage = new FeedBackPage();
             Init();

@@ -70,12 +70,11 @@ namespace Dalvato.Page
 
             grid.Children.Add(zxing);
 
-            ActivityIndicator indicator = ((Func<ActivityIndicator>)(() => {
-                ActivityIndicator temp1 = new ActivityIndicator();
-                temp1.IsVisible = true;
-                temp1.IsRunning = true;
-                return temp1;
-            }))();
+            ActivityIndicator indicator = new ActivityIndicator
+            {
+                IsVisible = true,
+                IsRunning = true
+            };
             loadLayout = new StackLayout
             {
                 IsVisible = false,
@@ -246,12 +245,12 @@ namespace Dalvato.Page
             // Take the language part of the UI culture, e.g. "en-GB" splits to ["en", "GB"] and
             // gives "en".
             string langString = System.Globalization.CultureInfo.CurrentUICulture.Name;
-            string[] leftLanguageCode = langString.Split('-');
+            string[] cultureParts = langString.Split('-');
 
             string lang = null;
-            if (leftLanguageCode != null && leftLanguageCode.Length > 0)
+            if (cultureParts != null && cultureParts.Length > 0)
             {
-                lang = leftLanguageCode[0];
+                lang = cultureParts[0];
             }
             
 

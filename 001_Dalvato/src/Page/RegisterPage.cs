@@ -37,7 +37,7 @@ namespace Dalvato.Page
         IList<Role> roles;
         PrivacyLabels privacyPageLabels;
 
-        Country c;
+        Country country;
 
         public RegisterPage()
         {
@@ -55,29 +55,28 @@ namespace Dalvato.Page
             navigationBar.LeftToolbarItems.Add(back);
             navigationBar.CentralToolBarItems.Add(title);
 
-            c = new Country { Code = "GB", Language = "en" };
+            country = new Country { Code = "GB", Language = "en" };
             // Defaults to GB and en; a stored value replaces each part separately, so a stored
             // country with no stored language keeps en.
             if (Application.Current.Properties.ContainsKey("country"))
             {
-                c.Code = Application.Current.Properties["country"] as string;
+                country.Code = Application.Current.Properties["country"] as string;
             }
             if (Application.Current.Properties.ContainsKey("language"))
             {
-                c.Language = Application.Current.Properties["language"] as string;
+                country.Language = Application.Current.Properties["language"] as string;
             }
             // Each loop keeps only the last label set returned for the language; with none
             // returned the field stays null and the label lookups below throw.
-            foreach (var l in HomePage.dataAccess.GetMenuLabelFromLanguage(c.Language))
+            foreach (var l in HomePage.dataAccess.GetMenuLabelFromLanguage(country.Language))
             {
                 menuLabels = l;
             }
-            foreach (var s in HomePage.dataAccess.GetSignInLabelsFromLanguage(c.Language))
+            foreach (var s in HomePage.dataAccess.GetSignInLabelsFromLanguage(country.Language))
             {
                 this.signInPageLabels = s;
             }
-            IEnumerable<Role> rolesEnumerable = HomePage.dataAccess.GetRoles();
-            roles = rolesEnumerable.ToList();
+            roles = HomePage.dataAccess.GetRoles().ToList();
             IList<bool> itemsSelected = new List<bool>();
             IList<string> rolesString = new List<string>();
             // Every role starts unselected, and rolesString keeps the same order as roles.
@@ -86,7 +85,7 @@ namespace Dalvato.Page
                 rolesString.Add(item.Name);
                 itemsSelected.Add(false);
             }
-            foreach (var p in HomePage.dataAccess.GetPrivacyLabelsFromLanguage(c.Language))
+            foreach (var p in HomePage.dataAccess.GetPrivacyLabelsFromLanguage(country.Language))
             {
                 this.privacyPageLabels = p;
             }
@@ -138,12 +137,12 @@ namespace Dalvato.Page
             // as at least one role is selected and hide again when none are.
             this.rolesPicker.PropertyChanged += (sender, args) =>
             {
-                bool selectedOther=false;
+                bool anyRoleSelected=false;
                 foreach (var b in rolesPicker.MultiSelected)
                 {
-                    selectedOther |= b;
+                    anyRoleSelected |= b;
                 }
-                entryOnRoleSelectedLayout.IsVisible = selectedOther;
+                entryOnRoleSelectedLayout.IsVisible = anyRoleSelected;
             };
 
             this.password = new MaterialEntry { Placeholder = this.signInPageLabels.PasswordText, Margin = new Thickness(16, 16, 16, 0), IsPassword = true, ReturnType = ReturnType.Next };
@@ -219,7 +218,7 @@ namespace Dalvato.Page
                 }
                 // City, CAP, province and phone are sent even when their fields are hidden; they
                 // are never validated, and notes is always sent empty.
-                this.SignIn(name.Text, surname.Text, email.Text, password.Text, company.Text, city.Text, cap.Text, region.Text, phone.Text, "", this.newsLetterCheckBox.IsChecked, this.privacyCheckBox.IsChecked, c, chosenRolesString.ToArray());
+                this.SignIn(name.Text, surname.Text, email.Text, password.Text, company.Text, city.Text, cap.Text, region.Text, phone.Text, "", this.newsLetterCheckBox.IsChecked, this.privacyCheckBox.IsChecked, country, chosenRolesString.ToArray());
             }
         }
 

@@ -24,16 +24,16 @@ namespace Dalvato.Page
 
 			// Bottom placement only takes effect on Android; other platforms ignore this call.
 			Xamarin.Forms.PlatformConfiguration.AndroidSpecific.TabbedPage.SetToolbarPlacement(On<Xamarin.Forms.PlatformConfiguration.Android>(), ToolbarPlacement.Bottom);
-			ContentPage page1 = new ContentPage { Content = new QRCodePage() };
+			ContentPage qrPage = new ContentPage { Content = new QRCodePage() };
 
-			page1.IconImageSource = "ico_qr_on.png";
-			page1.Title = this.menuLabels.QrText.ToUpper();
-			ContentPage page2 = new ContentPage { Content = new SupportPage() };
-			page2.IconImageSource = "ico_prd_on.png";
-			page2.Title = this.menuLabels.SupText.ToUpper();
+			qrPage.IconImageSource = "ico_qr_on.png";
+			qrPage.Title = this.menuLabels.QrText.ToUpper();
+			ContentPage supportPage = new ContentPage { Content = new SupportPage() };
+			supportPage.IconImageSource = "ico_prd_on.png";
+			supportPage.Title = this.menuLabels.SupText.ToUpper();
 
-			Children.Add(page1);
-			Children.Add(page2);
+			Children.Add(qrPage);
+			Children.Add(supportPage);
 		}
 	}
 }

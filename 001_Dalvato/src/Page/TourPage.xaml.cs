@@ -74,9 +74,9 @@ namespace Dalvato.Page
         {
             foreach (CarouselElement ce in carouselElements)
             {
-                HomeCaroussel a = new HomeCaroussel();
-                a.Image = ce.MobilePortrait;
-                Images.Add(a);
+                HomeCaroussel homeCaroussel = new HomeCaroussel();
+                homeCaroussel.Image = ce.MobilePortrait;
+                Images.Add(homeCaroussel);
             }
         }
 

@@ -69,10 +69,10 @@ namespace Dalvato.Page
 
             // Not awaited, so the page is shown at once and the web view stays empty until
             // OnUcPrefs sets its source.
-            GetucPrefsContent();
+            GetUcPrefsContent();
         }
 
-        private async Task GetucPrefsContent()
+        private async Task GetUcPrefsContent()
         {
             // These defaults hold only while the matching properties are missing; a stored value
             // that is not a string becomes null here.

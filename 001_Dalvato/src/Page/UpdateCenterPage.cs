@@ -79,7 +79,7 @@ namespace Dalvato.Page
             var daPreviews = HomePage.dataAccess.GetUCDigitalAcademyPreview();
             var ihubs = HomePage.dataAccess.GetAllIHubs();
 
-            var grid = new StackLayout();
+            var layout = new StackLayout();
 
             // span is 1, giving a single-column grid; orientation is never assigned, so it keeps
             // the enum's default value.
@@ -209,9 +209,9 @@ namespace Dalvato.Page
             // data-access results show up in it if it is enumerated again.
             ucListView.ItemsSource = ucElements;
             
-            grid.Children.Add(ucListView);
+            layout.Children.Add(ucListView);
 
-            Content = grid;
+            Content = layout;
 
         }
 

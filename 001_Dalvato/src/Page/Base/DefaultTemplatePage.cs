@@ -56,7 +56,7 @@ namespace Dalvato.Page.Base
                 HeightRequest = 1
             }; 
             
-            StackLayout s = new StackLayout
+            StackLayout stackLayout = new StackLayout
             {
                 Children =
                 {
@@ -67,7 +67,7 @@ namespace Dalvato.Page.Base
                 Padding = !App.SafeAreaInsets.IsEmpty ? App.SafeAreaInsets : new Thickness(0,0,0,0)
             };
             
-            Content = s;
+            Content = stackLayout;
         }
 
         private async void BackTapGestureRecognizerOnTapped(object sender, EventArgs e)
