@@ -1,5 +1,5 @@
 // Stand-in for the XLabs.Forms package (AutoCompleteView), written for this app:
-// only the members that 001_Dalvato/src uses (ProductsPage, ProductsApplicationPage).
+// only the members that Dalvato/src uses (ProductsPage, ProductsApplicationPage).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stand-in for the ZXing.Net.Mobile.Forms package (ZXingScannerView), written for this app:
-// only the members that 001_Dalvato/src uses (Page/QrCodePage.cs). There is no camera here:
+// only the members that Dalvato/src uses (Page/QrCodePage.cs). There is no camera here:
 // the host hands the view the text a camera would have read, through RaiseScanResult.
 using ZXing;
 using Xamarin.Forms;
