@@ -19,15 +19,15 @@ namespace Dalvato.Page
         Label languageText;
         Label bottomText;
         StackLayout switchLeftLayout;
-        StackLayout switchRigthLayout;
+        StackLayout switchRightLayout;
         RelativeLayout mainLayout;
         Label leftLabel;
-        Label rigthLabel;
+        Label rightLabel;
         SupportPageLabels supportPageLabels;
         /// <summary>
         /// True means the commercial body is currently shown. Each switchClick sets it.
         /// </summary>
-        bool switchTechnical;
+        bool commercialShown;
         SupportWebView webView;
 
         ContentPage _parentPage;
@@ -130,7 +130,7 @@ namespace Dalvato.Page
                     }
                 };
 
-                this.switchRigthLayout = new StackLayout
+                this.switchRightLayout = new StackLayout
                 {
                     WidthRequest = 120,
                     HeightRequest = 24,
@@ -157,7 +157,7 @@ namespace Dalvato.Page
 
             }
 
-            this.rigthLabel = new MyLabel
+            this.rightLabel = new MyLabel
             {
                 FontSize = 18,
                 HorizontalTextAlignment = TextAlignment.Center,
@@ -166,11 +166,11 @@ namespace Dalvato.Page
 
             // Starts false; the switchClick(1) call below shows the commercial body and sets the
             // flag true.
-            switchTechnical = false;
+            commercialShown = false;
 
 
             this.switchLeftLayout.Children.Add(this.leftLabel);
-            this.switchRigthLayout.Children.Add(this.rigthLabel);
+            this.switchRightLayout.Children.Add(this.rightLabel);
 
             webView = new SupportWebView
             {
@@ -190,8 +190,8 @@ namespace Dalvato.Page
 
             Content = layout;
 
-            switchTechnical = false;
-            // This highlights the right-hand side, loads BodyComm and sets switchTechnical to true.
+            commercialShown = false;
+            // This highlights the right-hand side, loads BodyComm and sets commercialShown to true.
             switchClick(1);
 
         }
@@ -218,7 +218,7 @@ namespace Dalvato.Page
         }
 
         /// <summary>
-        /// Shows the side x names: 0 technical, 1 commercial. switchTechnical is true afterwards
+        /// Shows the side x names: 0 technical, 1 commercial. commercialShown is true afterwards
         /// when commercial is shown.
         /// </summary>
         public void switchClick(int x)
@@ -228,8 +228,8 @@ namespace Dalvato.Page
             {
                 leftLabel.TextColor = Color.FromHex("#ffffff");
                 switchLeftLayout.BackgroundColor = Color.FromHex("#ef6c0e");
-                rigthLabel.TextColor = Color.FromHex("#ef6c0e");
-                switchRigthLayout.BackgroundColor = Color.FromHex("#ffffff");
+                rightLabel.TextColor = Color.FromHex("#ef6c0e");
+                switchRightLayout.BackgroundColor = Color.FromHex("#ffffff");
 
                 webView.Source = new HtmlWebViewSource
                 {
@@ -242,8 +242,8 @@ namespace Dalvato.Page
 
                 leftLabel.TextColor = Color.FromHex("#ef6c0e");
                 switchLeftLayout.BackgroundColor = Color.FromHex("#ffffff");
-                rigthLabel.TextColor = Color.FromHex("#ffffff");
-                switchRigthLayout.BackgroundColor = Color.FromHex("#ef6c0e");
+                rightLabel.TextColor = Color.FromHex("#ffffff");
+                switchRightLayout.BackgroundColor = Color.FromHex("#ef6c0e");
 
                 webView.Source = new HtmlWebViewSource
                 {
@@ -251,7 +251,7 @@ namespace Dalvato.Page
                 };
             }
 
-            switchTechnical = x == 1;
+            commercialShown = x == 1;
 
         }
 
@@ -265,11 +265,11 @@ namespace Dalvato.Page
 
             }
             leftLabel.Text = supportPageLabels.LabelTech;
-            rigthLabel.Text = supportPageLabels.LabelComm;
+            rightLabel.Text = supportPageLabels.LabelComm;
 
             // A true flag means commercial is active, so the same body is reloaded rather than
             // toggled.
-            if (switchTechnical)
+            if (commercialShown)
             {
                 webView.Source = new HtmlWebViewSource
                 {

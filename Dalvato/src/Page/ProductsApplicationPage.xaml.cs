@@ -32,7 +32,7 @@ namespace Dalvato.Page
         private DigitalAcademyPage digitalAcademyPage;
         private Image productImage;
         private StackLayout switchLeftLayout;
-        private StackLayout switchRigthLayout;
+        private StackLayout switchRightLayout;
         private View.MyPickerVisualArrow productDetailCard;
         private string selectedCard;
         private StackLayout applicationsLayout;

@@ -42,7 +42,7 @@ namespace Dalvato.Page
 
         private List<Image> badgeImages;
         private StackLayout switchLeftLayout;
-        private StackLayout switchRigthLayout;
+        private StackLayout switchRightLayout;
         private MyPickerVisualArrow productDetailCard;
         private string selectedCard;
         private StackLayout applicationsLayout;

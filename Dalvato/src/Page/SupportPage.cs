@@ -21,17 +21,17 @@ namespace Dalvato.Page
 
 		private StackLayout switchLeftLayout;
 
-		private StackLayout switchRigthLayout;
+		private StackLayout switchRightLayout;
 
 		private RelativeLayout mainLayout;
 
 		private Label leftLabel;
 
-		private Label rigthLabel;
+		private Label rightLabel;
 
 		private SupportPageLabels supportPageLabels = null;
 
-		private bool switchTechnical;
+		private bool commercialShown;
 
 		private SupportWebView webView;
 
@@ -122,7 +122,7 @@ namespace Dalvato.Page
 					Command = new Xamarin.Forms.Command(switchLClick)
 				});
 
-				this.switchRigthLayout = new StackLayout
+				this.switchRightLayout = new StackLayout
 				{
 					WidthRequest = 120,
 					HeightRequest = 24,
@@ -131,7 +131,7 @@ namespace Dalvato.Page
 					Padding = new Thickness(4, 4, 4, 4)
 				};
 
-				this.switchRigthLayout.GestureRecognizers.Add(new Xamarin.Forms.TapGestureRecognizer
+				this.switchRightLayout.GestureRecognizers.Add(new Xamarin.Forms.TapGestureRecognizer
 				{
 					Command = new Xamarin.Forms.Command(switchRClick)
 				});
@@ -146,7 +146,7 @@ namespace Dalvato.Page
 				
 			}
 
-			this.rigthLabel = new MyLabel
+			this.rightLabel = new MyLabel
 			{
 				FontSize = 18,
 				HorizontalTextAlignment = TextAlignment.Center,
@@ -154,10 +154,10 @@ namespace Dalvato.Page
 			};
 
 			// false means the technical page is showing; the switch colours start in that state.
-			this.switchTechnical = false;
+			this.commercialShown = false;
 
 			switchLeftLayout.Children.Add(leftLabel);
-			switchRigthLayout.Children.Add(rigthLabel);
+			switchRightLayout.Children.Add(rightLabel);
 
 			webView = new SupportWebView
 			{
@@ -211,8 +211,8 @@ namespace Dalvato.Page
 			{
 				leftLabel.TextColor = Color.FromHex("#ffffff");
 				this.switchLeftLayout.BackgroundColor = Color.FromHex("#ef6c0e");
-				rigthLabel.TextColor = Color.FromHex("#ef6c0e");
-				this.switchRigthLayout.BackgroundColor = Color.FromHex("#ffffff");
+				rightLabel.TextColor = Color.FromHex("#ef6c0e");
+				this.switchRightLayout.BackgroundColor = Color.FromHex("#ffffff");
 
 				webView.Source = new HtmlWebViewSource
 				{
@@ -223,8 +223,8 @@ namespace Dalvato.Page
 			{
 				leftLabel.TextColor = Color.FromHex("#ef6c0e");
 				this.switchLeftLayout.BackgroundColor = Color.FromHex("#ffffff");
-				rigthLabel.TextColor = Color.FromHex("#ffffff");
-				this.switchRigthLayout.BackgroundColor = Color.FromHex("#ef6c0e");
+				rightLabel.TextColor = Color.FromHex("#ffffff");
+				this.switchRightLayout.BackgroundColor = Color.FromHex("#ef6c0e");
 
 				webView.Source = new HtmlWebViewSource
 				{
@@ -233,7 +233,7 @@ namespace Dalvato.Page
 			}
 
 			// The flag names the page now shown: true means commercial.
-			this.switchTechnical = x == 1;
+			this.commercialShown = x == 1;
 
 		}
 
@@ -250,12 +250,12 @@ namespace Dalvato.Page
 
 			// ora aggiorniamo
 			this.leftLabel.Text = supportPageLabels.LabelTech;
-			this.rigthLabel.Text = supportPageLabels.LabelComm;
+			this.rightLabel.Text = supportPageLabels.LabelComm;
 
 
 			// True means commercial is showing, so the matching body is reloaded in the fresh
 			// language.
-			if (switchTechnical == true)
+			if (commercialShown == true)
 			{
 				webView.Source = new HtmlWebViewSource
 				{

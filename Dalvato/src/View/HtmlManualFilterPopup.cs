@@ -330,7 +330,7 @@ namespace Dalvato.View
         /// </summary>
         private List<Filter> getFilteredFamilyBySelectedLang(Filter lang)
         {
-            List<Filter> familys = new List<Filter>();
+            List<Filter> families = new List<Filter>();
 
             List<ManualHtml> manualsHtmlByLang = manuals.Where(manualsHtml => manualsHtml.Lang.Contains(lang.FilterId)).ToList();
 
@@ -341,18 +341,18 @@ namespace Dalvato.View
                 {
                     if (!exists && manual.Families.Split(',').Contains(family.FilterId))
                     {
-                        familys.Add(family);
+                        families.Add(family);
                         exists = true;
                     }
                 }
             }
 
-            if (familys.Count == 0)
+            if (families.Count == 0)
             {
-                familys = this.familyFilter;
+                families = this.familyFilter;
             }
 
-            return familys;
+            return families;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Dalvato.View
         ContentPage defaultContent { get; set; }
         ContentPage overrideContent { get; set; }
 
-        bool defaultContentOverriden;
+        bool defaultContentOverridden;
 
         public SwitchableContentPage(ContentPage defaultContent, ContentPage overrideContent)
         {
@@ -52,9 +52,9 @@ namespace Dalvato.View
         /// </summary>
         public void ForceOverride()
         {
-            if (!defaultContentOverriden)
+            if (!defaultContentOverridden)
             {
-                defaultContentOverriden = true;
+                defaultContentOverridden = true;
 
                 // Switch before removing index 1 so the current page is never the one being
                 // removed.

@@ -57,7 +57,7 @@ namespace Dalvato.View
             };
 
             var width = Xamarin.Forms.Application.Current.MainPage.Width;
-            var heigth = Xamarin.Forms.Application.Current.MainPage.Height;
+            var height = Xamarin.Forms.Application.Current.MainPage.Height;
 
             previewImage = new Image
             {

@@ -475,12 +475,12 @@ namespace Dalvato.View
         {
             // Categories is a JSON array of strings; an invalid or null value throws here.
             var categs = JsonConvert.DeserializeObject<List<string>>(document.Categories);
-            Boolean userHasAcces = false;
+            Boolean userHasAccess = false;
             foreach (var categ in categs)
             {
                 if (categ == "1" || categ == "3")
                 {
-                    userHasAcces = true;
+                    userHasAccess = true;
                 }
                 else if (Application.Current.Properties.ContainsKey("roles"))
                 {
@@ -491,13 +491,13 @@ namespace Dalvato.View
                     {
                         if (categ == permCateg)
                         {
-                            userHasAcces = true;
+                            userHasAccess = true;
                         }
                     }
                 }
             }
 
-            return userHasAcces;
+            return userHasAccess;
         }
     }
 
